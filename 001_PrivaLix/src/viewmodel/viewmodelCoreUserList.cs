@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using Xamarin.Essentials;
+
+namespace PrivaLix.viewmodel
+{
+    /// <summary>
+    /// Raises change events on the main thread. Screens can therefore be updated from calls made on
+    /// background threads.
+    /// </summary>
+    public class viewmodelCoreUserList : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void OnPropertyChanged(string propertyName)
+        {
+            if (this.PropertyChanged != null)
+            {
+                // Handlers are checked here but run later on the main thread. One removed in
+                // between is still called.
+                Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
+                {
+                    this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                });
+            }
+        }
+
+        public void OnPropertyChanged(List<string> propertyList)
+        {
+            if( propertyList.Count >0)
+            {
+                foreach(string propertyName in propertyList)
+                {
+                    // One main-thread post per name. An empty list posts nothing.
+                    Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
+                    {
+                        if (this.PropertyChanged != null)
+                        {
+                            this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                        }
+                    });
+                }
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,27 @@
+using Forms9Patch;
+using ELRITO.ic_component;
+using ELRITO.ic_lang;
+using ELRITO.ic_popup;
+using ELRITO.ic_viewmodel;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using static PrivaLix.ic_component.CoreComponentLabel;
+
+namespace ELRITO.ic_class
+{
+    /// <summary>
+    /// Both methods have empty bodies and do nothing.
+    /// </summary>
+    class Screenshot_Maker
+    {
+        public async static void Do()
+        {
+
+        }
+
+        public static void Fake_Stats()
+        {
+            
+        }
+    }
+}
