@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using Android.Graphics;
 using PrivaLix.config;
 using PrivaLix.debug;
 using PrivaLix.helper;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
+using PrivaLix.config;
 using PrivaLix.db;
 using PrivaLix.debug;
 using PrivaLix.helper;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PrivaLix.db;
 using PrivaLix.debug;
 using PrivaLix.viewmodel;
-using CoreDB = PrivaLix.CoreLocalDB;
 using Plugin.LocalNotification;
 using Debug = PrivaLix.debug.CoreLog;
 using static PrivaLix.config.CoreConfig;

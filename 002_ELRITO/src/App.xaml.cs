@@ -16,13 +16,10 @@ using PrivaLix.interfaces;
 using PrivaLix.debug;
 using System.Diagnostics.Contracts;
 using Xamarin.Forms.Xaml;
-using PrivaLix.entities;
 using PrivaLix.manager;
-using PrivaLix.model;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using UltimateXF.Widget.Charts.Models;
-using PrivaLix.database;
 using PrivaLix.viewmodel;
 
 namespace ELRITO

@@ -10,13 +10,9 @@ global using Xamarin.Essentials;
 global using Xamarin.Forms;
 
 global using PrivaLix;
-global using PrivaLix.buildversion_debug;
 global using PrivaLix.page;
 global using PrivaLix.viewmodel;
 global using PrivaLix.helper;
 global using PrivaLix.debug;
 global using PrivaLix.interfaces;
-global using PrivaLix.enumeration;
-global using PrivaLix.wrapper;
 global using PrivaLix.service;
-global using PrivaLix.custom_android;

@@ -31,9 +31,9 @@ namespace PrivaLix.debug
             
             CoreLog.error(exception.Message);
 
-            // Project reports go to Sentry only when a project DSN is configured. The message is
-            // logged either way.
-            if (CoreConfig.Sentry_DSN != "")
+            // Project reports go to Sentry only when a project DSN is configured (a placeholder is
+            // not a URL). The message is logged either way.
+            if (Uri.IsWellFormedUriString(CoreConfig.Sentry_DSN, UriKind.Absolute))
             {
                 await Task.Run(async () =>
                 {
@@ -74,7 +74,7 @@ namespace PrivaLix.debug
                         errorReportString = device.ToString();
                         // Tags, extras and user are set on a temporary scope, so they stay out of
                         // other captures.
-                        SentrySdk.WithScope(scope =>
+                        SentrySdk.CaptureException(exception, scope =>
                         {
                             scope.SetTag("Brand", DeviceInfo.Manufacturer);
                             scope.SetTag("Device", DeviceInfo.Model);
@@ -89,9 +89,7 @@ namespace PrivaLix.debug
                                 scope.SetExtra("Device", errorReportString);
                             }
 
-                            scope.User = new User { Id = CoreRun.Get<int>("Mobile_Device_ID").ToString() };
-
-                            SentrySdk.CaptureException(exception);
+                            scope.User = new SentryUser { Id = CoreRun.Get<int>("Mobile_Device_ID").ToString() };
                         });
                     }
                 });
@@ -148,7 +146,7 @@ namespace PrivaLix.debug
                     errorReportString = device.ToString();
 
 
-                    SentrySdk.WithScope(scope =>
+                    SentrySdk.CaptureException(exception, scope =>
                     {
                         scope.SetTag("Brand", DeviceInfo.Manufacturer);
                         scope.SetTag("Device", DeviceInfo.Model);
@@ -164,9 +162,7 @@ namespace PrivaLix.debug
 
                         // The project prefix keeps devices of different apps apart in the shared
                         // project. Example: project "App1" and device ID 42 give "App1-42".
-                        scope.User = new User { Id = CoreConfig.Project+"-"+ CoreRun.Get<int>("Mobile_Device_ID").ToString()};
-
-                        SentrySdk.CaptureException(exception);
+                        scope.User = new SentryUser { Id = CoreConfig.Project+"-"+ CoreRun.Get<int>("Mobile_Device_ID").ToString()};
                     });
                 }
             });

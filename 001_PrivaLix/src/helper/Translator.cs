@@ -16,7 +16,10 @@ namespace PrivaLix.helper
     /// </summary>
     [ContentProperty("Text")]
     public class TranslateExtension : IMarkupExtension<BindingBase>, IMarkupExtension {
-    
+
+        public TranslateExtension() {
+        }
+
         public TranslateExtension(string text) {
             Text = text;
         }

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using CoreAds;
+using static PrivaLix.CoreAds;
 using PrivaLix.config;
 using PrivaLix.debug;
 using PrivaLix.interfaces;

@@ -3,7 +3,7 @@ using PrivaLix.viewmodel;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static PrivaLix.viewmodel.CoreViewmodel;
+using static PrivaLix.CoreViewmodel;
 
 namespace PrivaLix.page
 {

@@ -6,7 +6,6 @@ using PrivaLix.config;
 using System.Resources;
 using PrivaLix.layer;
 using PrivaLix.helper;
-using Setting = PrivaLix.config.Setting;
 
 namespace PrivaLix.viewmodel
 {

@@ -1,11 +1,7 @@
 using Forms9Patch;
-using ELRITO.ic_component;
-using ELRITO.ic_lang;
-using ELRITO.ic_popup;
 using ELRITO.ic_viewmodel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static PrivaLix.ic_component.CoreComponentLabel;
 
 namespace ELRITO.ic_class
 {

@@ -5,12 +5,10 @@ using System.ComponentModel;
 using  System.Runtime.CompilerServices;
 using Xamarin.Essentials;
 using ELRITO.ic_helper;
-using ELRITO.ic_helper_base;
 using ELRITO.ic_pagemodel;
 using PrivaLix;
 using PrivaLix.debug;
 using PrivaLix.helper;
-using PrivaLix.layout;
 using ELRITO.ic_class;
 
 

@@ -5,7 +5,6 @@ namespace ELRITO.ic_page {
     using Xamarin.Forms.Xaml;
     using PrivaLix;
     using PrivaLix.debug;
-    using PrivaLix.core;
     using PrivaLix.interfaces;
     using PrivaLix.helper;
     using ELRITO.ic_viewmodel;
@@ -25,8 +24,10 @@ namespace ELRITO.ic_page {
         
         /// <summary>
         /// This is static, so the last table computed is shared by every instance of this page.
+        /// Static, so every instance of this page shares this one dictionary and its entries
+        /// outlive each page. A duplicate key passed to Add throws.
         /// </summary>
-        private static Dictionary<string, viewmodelBMI_Table> bmi_List_Prepare;
+        private static Dictionary<string, viewmodelBMI_Table> bmi_List_Prepare = new Dictionary<string, viewmodelBMI_Table>();
         internal static Dictionary<string, viewmodelBMI_Table> BMI_Table_List_Prepare { get => bmi_List_Prepare; set => bmi_List_Prepare = value; }
         #endregion
 

@@ -35,6 +35,14 @@ namespace ELRITO.ic_page
 
                 InitializeComponent();
 
+                if (Device.RuntimePlatform != Device.Android && Device.RuntimePlatform != Device.iOS)
+                {
+                    // Dropping the first row shifts the remaining rows up, so the banner is placed
+                    // again explicitly.
+                    Main_Grid.RowDefinitions.RemoveAt(0);
+                    Grid.SetRow(AdBannerLayout, 1);
+                }
+
                 // The static reference is set before Refresh_Stats and the ad checks, so code
                 // reached from here can already find this page.
                 thisMain = this;
@@ -117,20 +125,63 @@ namespace ELRITO.ic_page
             }
         }
 
+        /// <summary>
+        /// Event handlers must be async void; any exception escaping one would go unobserved by the
+        /// caller, so each body reports failures itself.
+        /// </summary>
         private async void Pagemodel_Instance_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            CoreLog.debug("pageMain Pagemodel_Global PropertyChanged " + e.PropertyName);
+            try
+            {
+                CoreLog.debug("pageMain Pagemodel_Global PropertyChanged " + e.PropertyName);
+
+                // Names are compared as plain strings, so renaming the view model property without
+                // updating this case silently stops the refresh.
+                switch (e.PropertyName)
+                {
+                    case "Weight_Charts":
+                        Refresh_Stats();
+                        break;
+                    default:
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                CoreExceptionHandler.SentryException(ex);
+            }
         }
 
         private async void Edit_Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            CoreLog.debug("pageMain App_Cache_Data PropertyChanged " + e.PropertyName);
-
-            // The chart is rebuilt only after a weight edit has finished. Other settings changes
-            // are just logged.
-            if (e.PropertyName == "App_Cache_Data_Edit_Weight_Done")
+            try
             {
-                Refresh_Stats();
+                CoreLog.debug("pageMain App_Cache_Data PropertyChanged " + e.PropertyName);
+
+                switch (e.PropertyName)
+                {
+                    // The chart is rebuilt after a weight edit has finished.
+                    case "App_Cache_Data_Edit_Weight_Done":
+                        Refresh_Stats();
+                        break;
+                    // Stats are refreshed first, then the main view model is told the target
+                    // weight setting changed.
+                    case "Person_Show_Target_Weight":
+                        Refresh_Stats();
+                        Pagemodel_Holder.Pagemodel_Main_Instance.Target_Weight_Changed();
+                        break;
+                    // Selecting another person only refreshes the statistics; the main view model
+                    // is not notified here.
+                    case "Person_ID_Selected":
+                        Refresh_Stats();
+                        break;
+                    default:
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                CoreExceptionHandler.SentryException(ex);
             }
         }
 

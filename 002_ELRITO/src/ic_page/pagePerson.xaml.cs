@@ -21,7 +21,8 @@ namespace ELRITO.ic_page
         {
             try
             {
-
+                // Builds the page from its XAML, which wires each entry's tap to OnPersonSelected;
+                // call before using any elements.
                 InitializeComponent();
 
                 PrivaLix.debug.CoreLog.debug("pagePerson start", false);

@@ -3,7 +3,6 @@
 using PrivaLix;
 using PrivaLix.config;
 using PrivaLix.helper;
-using PrivaLix.localDatas;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -12,7 +12,6 @@ using PrivaLix.debug;
 using PrivaLix.helper;
 
 using ELRITO.ic_viewmodel;
-using ELRITO.ic_pageclass;
 using ELRITO.ic_pagemodel;
 using ELRITO.ic_page;
 

@@ -92,7 +92,7 @@ namespace ELRITO.ic_pagemodel
             }
             catch (Exception ex)
             {
-                await CoreExceptionHandler.SentryException(ex);
+                CoreExceptionHandler.SentryException(ex);
             }
         }
         /// <summary>

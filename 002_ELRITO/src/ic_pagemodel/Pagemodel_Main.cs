@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using PrivaLix.debug;
 using PrivaLix.helper;
-using ELRITO.ic_modal;
 using ELRITO.ic_viewmodel;
 using PrivaLix;
 using System.Windows.Input;

@@ -7,6 +7,7 @@ using ELRITO.ic_db;
 using ELRITO.ic_viewmodel;
 using ELRITO.ic_class;
 
+[assembly: Dependency(typeof(ELRITO.ic_service.classDB_Manager))]
 namespace ELRITO.ic_service
 {
     class classDB_Manager : IDB_Manager

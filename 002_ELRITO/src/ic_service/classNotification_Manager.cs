@@ -9,6 +9,7 @@ using System;
 using System.Drawing;
 using System.Threading.Tasks;
 
+[assembly: Dependency(typeof(ELRITO.ic_service.classNotification_Manager))]
 namespace ELRITO.ic_service
 {
     class classNotification_Manager : INotification_Manager
@@ -76,7 +77,7 @@ namespace ELRITO.ic_service
                             CoreNotification.Send(new NotificationB7
                             {
                                 Channel_ID = CorePushConfig.Notification_ID_Global,
-                                Color = Color.LightBlue.ToArgb(),
+                                Color = System.Drawing.Color.LightBlue.ToArgb(),
                                 Icon = "notification_icon",
                                 Title = Translator.Instance["App_Name"],
                                 Message = Translator.Instance["Notification_Time_To_Weigh"],

@@ -1,4 +1,6 @@
 #pragma warning disable IDE0161
+[assembly: Dependency(typeof(ELRITO.ic_service.classPage_Manager))]
+[assembly: Dependency(typeof(ELRITO.ic_service.classUser_Manager))]
 namespace ELRITO.ic_service {
 
     class classPage_Manager : IPage_Manager {
@@ -189,6 +191,60 @@ namespace ELRITO.ic_service {
     }
 
     class classUser_Manager : IUser_Manager {
+
+        /// <summary>
+        /// Sends the settings and the table rows changed since their last server sync (marked with
+        /// DateTime.MinValue), stores the rows the answer brings back and marks the sent rows as
+        /// synced. Returns whether a sync was started, which needs a logged-in user.
+        /// </summary>
+        public bool Sync_User_Data(bool Send_User_Content_To_API) {
+
+            CoreLog.debug($"classUser_Manager Sync_User_Data {Send_User_Content_To_API}");
+
+            if (CoreRun.Get<int>("User_ID", null, false) <= 0) {
+                return false;
+            }
+
+            Dictionary<string, string> Post = new Dictionary<string, string>();
+            Dictionary<string, SQLite.TableMapping> Table_Mappings = new Dictionary<string, SQLite.TableMapping>();
+            Dictionary<string, string> Sync_Columns = new Dictionary<string, string>();
+
+            foreach (string Table_Name in PrivaLix.config.CoreUserConfig.Table_List_Sync_Possible) {
+                SQLite.TableMapping Mapping = new SQLite.TableMapping(CoreDB.App_Databases[Table_Name]);
+                Table_Mappings[Table_Name] = Mapping;
+                Sync_Columns[Table_Name] = Mapping.Columns.First(c => c.Name.EndsWith("_Last_Server_Sync_DateTime")).Name;
+
+                if (Send_User_Content_To_API) {
+                    List<object> Changed_Rows = CoreDB.Query(Mapping, $"select * from {Table_Name} where {Sync_Columns[Table_Name]}=?", DateTime.MinValue);
+                    if (Changed_Rows.Count > 0) {
+                        Post["User_Table_List_" + Table_Name] = CoreCoding.SerializeToJson(Changed_Rows);
+                    }
+                }
+            }
+
+            Dictionary<string, object> Answer = CoreUserSync.Start_To_Sync(Post, Send_User_Content_To_API);
+
+            if (Answer.ContainsKey("Status") && Answer["Status"].ToString() == "1") {
+                DateTime Synced_DateTime = DateTime.UtcNow;
+                foreach (string Table_Name in Table_Mappings.Keys) {
+                    if (Post.ContainsKey("User_Table_List_" + Table_Name)) {
+                        CoreDB.Execute($"update {Table_Name} set {Sync_Columns[Table_Name]}=? where {Sync_Columns[Table_Name]}=?", Synced_DateTime, DateTime.MinValue);
+                    }
+
+                    if (Answer.ContainsKey("User_Table_List_" + Table_Name)) {
+                        foreach (Newtonsoft.Json.Linq.JToken Row in (Newtonsoft.Json.Linq.JArray)Answer["User_Table_List_" + Table_Name]) {
+                            object Row_Data = Row.ToObject(Table_Mappings[Table_Name].MappedType);
+                            Table_Mappings[Table_Name].FindColumn(Sync_Columns[Table_Name]).SetValue(Row_Data, Synced_DateTime);
+                            CoreDB.InsertOrReplace(Row_Data);
+                        }
+                        User_Table_Has_Refreshed(Table_Name);
+                    }
+                }
+            }
+
+            return Answer.Count > 0;
+        }
+
         public void User_Cache_Has_Refreshed(string Which_Cache_Has_Updated) {
             CoreLog.debug($"classUser_Manager User_Cache_Has_Refreshed trigger {Which_Cache_Has_Updated}");
         }

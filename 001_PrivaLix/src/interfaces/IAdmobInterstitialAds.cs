@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace PrivaLix.interfaces
+{
+    public interface IAdmobInterstitialAds
+    {
+        Task Display();
+    }
+}
