@@ -85,7 +85,7 @@ namespace PrivaLix
 			var assemblies = System.Threading.Thread.GetDomain().GetAssemblies();
 			for (var i = 0; i < assemblies.Length; i++)
 			{
-				if (assemblies[i].GetName().Name.EndsWith("MIREREL"))
+				if (assemblies[i].GetName().Name.EndsWith("PrivaLix"))
 				{
 					results.Add(assemblies[i].GetName().Name, assemblies[i].GetName().Version.ToString());
 				}

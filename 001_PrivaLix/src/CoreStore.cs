@@ -22,7 +22,7 @@ namespace PrivaLix
         {
             string Link = "";
 
-            var ret = GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(Platform.AppContext);
+            var ret = GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(Xamarin.Essentials.Platform.AppContext);
             System.Diagnostics.Debug.WriteLine("IsGooglePlayServicesAvailable " + ret);
             if (ret == ConnectionResult.Success)
             {
@@ -33,7 +33,7 @@ namespace PrivaLix
             if (string.IsNullOrWhiteSpace(Link) &&
                 !string.IsNullOrWhiteSpace(PrivaLix.config.CoreConfig.AppGallary_Store_Name) &&
                 !string.IsNullOrEmpty(PrivaLix.config.CoreConfig.AppGallary_Store_Name) &&
-                HuaweiApiAvailability.Instance.IsHuaweiMobileServicesAvailable(Platform.AppContext) == ConnectionResult.Success)
+                HuaweiApiAvailability.Instance.IsHuaweiMobileServicesAvailable(Xamarin.Essentials.Platform.AppContext) == ConnectionResult.Success)
             {
                 Link = "https://appgallery.huawei.com/#/app/C" + PrivaLix.config.CoreConfig.AppGallary_Store_Name + " ?l=" + CoreRun.Get<string>("Language_Selected");
             }

@@ -55,6 +55,10 @@ namespace Plugin.FirebasePushNotification
 
         public static bool IsInitialized { get; private set; }
 
+        /// <summary>Channel that pushes without their own channel are shown in.</summary>
+        public static string DefaultNotificationChannelId { get; set; } = "FirebasePushNotificationChannel";
+        public static string DefaultNotificationChannelName { get; set; } = "General";
+
         public string Token { get; private set; } = "";
 
         public string[] SubscribedTopics

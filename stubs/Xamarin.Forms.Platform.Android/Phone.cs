@@ -44,7 +44,18 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The UI thread (created on first use).</summary>
         public static UiThread Ui
         {
-            get { lock (gate) return ui ??= new UiThread(); }
+            get
+            {
+                lock (gate)
+                {
+                    if (ui == null)
+                    {
+                        poolBaseline = Math.Max(0, PoolBusy());
+                        ui = new UiThread();
+                    }
+                    return ui;
+                }
+            }
         }
 
         public static global::Android.App.Application AndroidApplication { get; private set; }
@@ -85,14 +96,16 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>Starts the app as Android does, on the UI thread: the Application (its
         /// (IntPtr, JniHandleOwnership) constructor, then OnCreate), then the launcher activity
-        /// (OnCreate with a new Bundle, OnStart, OnResume); then waits until idle. ELRITO_DATA_DIR,
-        /// when set, is the data folder.</summary>
+        /// (OnCreate with a new Bundle, OnStart, OnResume); then waits until idle. The data folder is
+        /// ELRITO_DATA_DIR, else ELRITO under the user's local app data (see UseDataFolder).</summary>
         public static TActivity Start<TApplication, TActivity>(TimeSpan? idleLimit = null)
             where TApplication : global::Android.App.Application
             where TActivity : global::Android.App.Activity, new()
         {
             var dir = Environment.GetEnvironmentVariable("ELRITO_DATA_DIR");
-            if (!string.IsNullOrEmpty(dir)) UseDataFolder(dir);
+            if (string.IsNullOrEmpty(dir))
+                dir = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "ELRITO");
+            UseDataFolder(dir);
             // Each start is a new app process: Forms is not initialised yet.
             Finished = false;
             Forms.IsInitialized = false;
@@ -152,14 +165,25 @@ namespace Xamarin.Forms.Platform.Android
             return false;
         }
 
-        static bool PoolIdle()
+        /// <summary>Thread-pool threads busy with work that is not the app's (e.g. a test runner
+        /// waiting for its test): the fewest seen, starting from before the app ran.</summary>
+        static int poolBaseline = int.MaxValue;
+
+        static int PoolBusy()
         {
-            if (ThreadPool.PendingWorkItemCount > 0) return false;
             ThreadPool.GetMaxThreads(out var max, out _);
             ThreadPool.GetAvailableThreads(out var available, out _);
             var busy = max - available;
             if (Thread.CurrentThread.IsThreadPoolThread) busy--;
-            return busy <= 0;
+            return busy;
+        }
+
+        static bool PoolIdle()
+        {
+            if (ThreadPool.PendingWorkItemCount > 0) return false;
+            var busy = PoolBusy();
+            if (busy < poolBaseline) poolBaseline = busy;
+            return busy <= poolBaseline;
         }
 
         // ---- what is on screen ----
@@ -410,10 +434,21 @@ namespace Xamarin.Forms.Platform.Android
                 var type = Registrar.Registered.GetHandlerTypeForObject(ve);
                 if (type != null && typeof(IVisualElementRenderer).IsAssignableFrom(type))
                 {
-                    var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(global::Android.Content.Context) }, null);
-                    var renderer = (IVisualElementRenderer)(ctor != null ? ctor.Invoke(new object[] { Activity }) : Activator.CreateInstance(type, true));
-                    renderers.Add(ve, renderer);
-                    renderer.SetElement(ve);
+                    try
+                    {
+                        var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(global::Android.Content.Context) }, null);
+                        var renderer = (IVisualElementRenderer)(ctor != null ? ctor.Invoke(new object[] { Activity }) : Activator.CreateInstance(type, true));
+                        renderers.Add(ve, renderer);
+                        renderer.SetElement(ve);
+                    }
+                    catch (Exception e)
+                    {
+                        // On a device this would crash the app; here it is recorded and the screen goes on.
+                        if (!renderers.TryGetValue(ve, out _)) renderers.Add(ve, null);
+                        var error = e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e;
+                        lock (Ui.Errors) Ui.Errors.Add(error);
+                        Console.Error.WriteLine("[ui] renderer " + type.Name + " failed: " + error);
+                    }
                 }
             }
             foreach (var child in ((IElementController)element).LogicalChildren)

@@ -1,143 +1,128 @@
+using PrivaLix.Resources.B7;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
 
-namespace PrivaLix.debug {
-    public partial class pageDebug_Cache : ContentPage {
+namespace PrivaLix.debug
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class pageDebug_Cache : ContentPage
+    {
+        public pageDebug_Cache()
+        {
+            InitializeComponent();
 
-        /// <summary>
-        /// Builds the page in code; the password section and content section are bound to separate
-        /// visibility flags, so the binding context decides which one shows.
-        /// </summary>
-        private void InitializeComponent() {
-            Title = "Debug cache";
-            BackgroundColor = (Color)FindResource("PaleBackColorPrimary");
+            try
+            {
+                // The shared debug model: the password section and the content are bound to its
+                // visibility flags, so a page unlocked on pageDebug opens unlocked here too.
+                BindingContext = PrivaLix.pagemodel.Pagemodel_CoreHolder.Pagemodel_Debug_Run;
+            }
+            catch (Exception ex)
+            {
+                CoreExceptionHandler.SentryCoreB7Exception(ex);
+            }
+        }
 
-            var scrollView = new ScrollView();
-            var rootStack = new StackLayout();
-            var contentSection = new StackLayout();
-            var contentFrame = new Frame();
-            var contentStack = new StackLayout();
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
 
-            var passwordEntry = new Entry {
-                Placeholder = "Passwort",
-                Style = (Style)FindResource("Form_Entry")
-            };
-            passwordEntry.SetBinding(Entry.TextProperty, new Binding("Debug_Password_Entry"));
+            Assamblies.Text = new InfoForDebug().Assamblies;
 
-            var infoButton = new Button {
-                Text = "Zeige Info",
-                TextColor = (Color)FindResource("TextColor")
-            };
-            infoButton.SetBinding(Button.CommandProperty, new Binding("Open_Debug_Menu"));
+            // Only the cached entries load on appearing; the start-up settings and ad counters
+            // stay blank until their own reload buttons are pressed.
+            ReloadData(Constants.Reload.Reload_Parameters);
+        }
 
-            var passwordFrame = new Frame {
-                Style = (Style)FindResource("Frame_Element"),
-                Content = new StackLayout { Children = { passwordEntry, infoButton } }
-            };
-
-            var passwordSection = new StackLayout { Children = { passwordFrame } };
-            passwordSection.SetBinding(VisualElement.IsVisibleProperty, new Binding("Password_Input_Visible"));
-
-            contentSection.SetBinding(VisualElement.IsVisibleProperty, new Binding("Debug_Content_Visible"));
-            contentFrame.Style = (Style)FindResource("Frame_Element");
-
-            MDID = CreateEntry();
-            Topic = CreateEntry();
-            Lang = CreateEntry();
-            Assamblies = CreateLabel("", "Form_Label_Before_Entry");
-            First_Start = CreateEntry();
-            App_Rating = CreateEntry();
-            App_Rating_Ago = CreateEntry();
-            User_Reg = CreateEntry();
-            User_Reg_Ago = CreateEntry();
-            Facebook = CreateEntry();
-            Facebook_Ago = CreateEntry();
-            App_Recommendations = CreateEntry();
-            App_Recommendations_Ago = CreateEntry();
-            Interstitial = CreateEntry();
-            Interstitial_Ago = CreateEntry();
-            Key_For_Search = CreateEntry();
-            Value_For_Search = CreateEntry();
-
-            Search_Button = new Button { Text = "Search" };
-            Search_Button.Clicked += Button_Clicked;
-
-            var searchFrame = new Frame {
-                Style = (Style)FindResource("Frame_Element"),
-                Content = new StackLayout {
-                    Children = {
-                        CreateLabel("Search", "Form_Label_Title"),
-                        new StackLayout { Children = { CreateLabel("Key", "Form_Label_Before_Entry"), Key_For_Search } },
-                        new StackLayout { Children = { CreateLabel("Value", "Form_Label_Before_Entry"), Value_For_Search } },
-                        Search_Button
-                    }
+        async void ReloadData(Constants.Reload type)
+        {
+            try
+            {
+                switch (type)
+                {
+                    case Constants.Reload.Reload_Main:
+                        {
+                            MDID.Text = Engine.AppSettings.Helper.Cache_MDID;
+                            First_Start.Text = Engine.AppSettings.Helper.Cache_First_Start;
+                            Lang.Text = Engine.AppSettings.Helper.Cache_Lang;
+                            Topic.Text = Engine.AppSettings.Helper.Cache_Topic;
+                        }
+                        break;
+                    case Constants.Reload.Reload_Ads:
+                        {
+                            // Every out value is copied straight into the Entry of the same name, so
+                            // the parameter order must match the field order.
+                            Ad_Manager.Ad_Helper.Get_All_Buffer_For_Debug(out string app_rating, out string app_rating_ago, out string user_reg, out string user_reg_ago,
+                                out string facebook, out string facebook_ago, out string app_recommendations, out string app_recommendations_ago, out string interstitial, out string interstitial_ago);
+                            App_Rating.Text = app_rating;
+                            App_Rating_Ago.Text = app_rating_ago;
+                            User_Reg.Text = user_reg;
+                            User_Reg_Ago.Text = user_reg_ago;
+                            Facebook.Text = facebook;
+                            Facebook_Ago.Text = facebook_ago;
+                            App_Recommendations.Text = app_recommendations;
+                            App_Recommendations_Ago.Text = app_recommendations_ago;
+                            Interstitial.Text = interstitial;
+                            Interstitial_Ago.Text = interstitial_ago;
+                        }
+                        break;
+                    case Constants.Reload.Reload_Parameters:
+                        {
+                            // Fetched fresh on every call and filtered by the two search fields; an
+                            // empty result leaves cache_list with no rows.
+                            List<Engine.Models.Small_Buffer_Cache> list_cache = await Engine.Engine_Cache.Get_All_Small_Buffer_Cache();
+                            string key_search = Key_For_Search.Text ?? "";
+                            string value_search = Value_For_Search.Text ?? "";
+                            list_cache = list_cache
+                                .Where(c => c.Cache_Key.IndexOf(key_search, StringComparison.OrdinalIgnoreCase) >= 0
+                                         && (c.Cache_Value ?? "").IndexOf(value_search, StringComparison.OrdinalIgnoreCase) >= 0)
+                                .ToList();
+                            BindableLayout.SetItemsSource(cache_list, list_cache);
+                        }
+                        break;
                 }
-            };
-
-            cache_list = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
-            var cacheItemTemplate = new DataTemplate();
-            var templateLoader = new pageDebug_Cache.fs();
-            templateLoader.parentValues = new object[] { cacheItemTemplate, cache_list, contentStack, contentFrame, contentSection, rootStack, scrollView, this };
-            templateLoader.root = this;
-            ((IDataTemplate)cacheItemTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
-            BindableLayout.SetItemTemplate(cache_list, cacheItemTemplate);
-
-            contentStack.Children.Add(CreateLabel("MDID", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(MDID);
-            contentStack.Children.Add(CreateLabel("Topic", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(Topic);
-            contentStack.Children.Add(CreateLabel("Lang", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(Lang);
-            contentStack.Children.Add(CreateLabel("Assamblies", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(Assamblies);
-            contentStack.Children.Add(CreateLabel("First_Start", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(First_Start);
-            contentStack.Children.Add(CreateLabel("Layer", "Form_Label_Title"));
-            contentStack.Children.Add(CreateLabel("App_Rating", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(CreateRow(App_Rating, App_Rating_Ago));
-            contentStack.Children.Add(CreateLabel("User_Reg", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(CreateRow(User_Reg, User_Reg_Ago));
-            contentStack.Children.Add(CreateLabel("Facebook", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(CreateRow(Facebook, Facebook_Ago));
-            contentStack.Children.Add(CreateLabel("App_Recommendations", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(CreateRow(App_Recommendations, App_Recommendations_Ago));
-            contentStack.Children.Add(CreateLabel("Interstitial", "Form_Label_Before_Entry"));
-            contentStack.Children.Add(CreateRow(Interstitial, Interstitial_Ago));
-            contentStack.Children.Add(searchFrame);
-            contentStack.Children.Add(CreateLabel("Cache", "Form_Label_Title"));
-            contentStack.Children.Add(cache_list);
-
-            contentFrame.Content = contentStack;
-            contentSection.Children.Add(contentFrame);
-
-            rootStack.Children.Add(passwordSection);
-            rootStack.Children.Add(contentSection);
-
-            scrollView.Content = rootStack;
-            Content = scrollView;
+            }
+            catch (Exception ex)
+            {
+                CoreExceptionHandler.SentryCoreB7Exception(ex);
+            }
         }
 
-        /// <summary>
-        /// Looks up only Application.Current.Resources, so every style key must exist there; a
-        /// missing key throws KeyNotFoundException.
-        /// </summary>
-        private static object FindResource(string key) {
-            return Application.Current.Resources[key];
+        // Reload_Ad
+        void Button_Clicked(object sender, EventArgs e)
+        {
+            ReloadData(Constants.Reload.Reload_Ads);
         }
 
-        private static Label CreateLabel(string text, string styleKey) {
-            return new Label { Text = text, Style = (Style)FindResource(styleKey) };
+        // Reload_Par
+        void Button_Clicked_2(object sender, EventArgs e)
+        {
+            ReloadData(Constants.Reload.Reload_Parameters);
         }
 
-        private static Entry CreateEntry() {
-            return new Entry { Text = "", Style = (Style)FindResource("Form_Entry") };
+        // Clear_All_Cache
+        async void Button_Clicked_3(object sender, EventArgs e)
+        {
+            // CoreRun and CorePreferences offer no way to remove stored values, so there is
+            // nothing to clear with; the list is only reloaded.
+            CoreLog.debug("pageDebug_Cache Clear_All_Cache not available");
+            await DisplayAlert("Clear_All_Cache", "Not available: CorePreferences has no clear function.", "OK");
+            ReloadData(Constants.Reload.Reload_Parameters);
         }
 
-        private static StackLayout CreateRow(View first, View second) {
-            return new StackLayout {
-                Orientation = StackOrientation.Horizontal,
-                Children = { first, second }
-            };
+        // Reload_Last_MDID
+        void Button_Clicked_4(object sender, EventArgs e)
+        {
+            ReloadData(Constants.Reload.Reload_Main);
+        }
+
+        void Search_Button_Clicked(object sender, EventArgs e)
+        {
+            ReloadData(Constants.Reload.Reload_Parameters);
         }
     }
 }

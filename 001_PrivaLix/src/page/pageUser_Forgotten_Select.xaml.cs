@@ -12,7 +12,7 @@ namespace PrivaLix.page
     {
         public pageUser_Forgotten_Select()
         {
-            CorePerformance.Track(nameof(B7.UserB7) + " " + nameof(pageUser_Forgotten_Select), true);
+            CorePerformance.Track("UserB7 " + nameof(pageUser_Forgotten_Select), true);
             try
             {
                 InitializeComponent();
@@ -27,7 +27,7 @@ namespace PrivaLix.page
                 // the closing performance mark below always runs.
                 CoreExceptionHandler.SentryCoreB7Exception(ex);
             }
-            CorePerformance.Track(nameof(B7.UserB7) + " " + nameof(pageUser_Forgotten_Select), false);
+            CorePerformance.Track("UserB7 " + nameof(pageUser_Forgotten_Select), false);
         }
     }
 }
