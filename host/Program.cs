@@ -13,6 +13,7 @@ namespace ELRITO.Host
             var screen = new Screen();
             var print = new object();
             string last = null;
+            var busy = false;   // a command is running: its result is printed first
 
             void PrintIfChanged()
             {
@@ -37,7 +38,7 @@ namespace ELRITO.Host
                 while (true)
                 {
                     Thread.Sleep(300);
-                    if (Phone.Ui.IsIdle) PrintIfChanged();
+                    if (!busy && Phone.Ui.IsIdle) PrintIfChanged();
                 }
             }) { IsBackground = true };
             watcher.Start();
@@ -46,6 +47,7 @@ namespace ELRITO.Host
             while ((line = Console.ReadLine()) != null)
             {
                 if (line.Trim().Length == 0) continue;
+                busy = true;
                 var result = line.Trim().Equals("show", StringComparison.OrdinalIgnoreCase) ? null : screen.Do(line);
                 lock (print)
                 {
@@ -53,6 +55,7 @@ namespace ELRITO.Host
                     if (result == null) last = null;
                 }
                 PrintIfChanged();
+                busy = false;
             }
             return 0;
         }

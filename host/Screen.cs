@@ -120,6 +120,14 @@ namespace ELRITO.Host
                 WalkPage(chain.Last(), scope, 1);
             }
 
+            // A field is also known by the label just before it ("Name" for the entry after it).
+            for (int i = 1; i < items.Count; i++)
+            {
+                var prev = items[i - 1];
+                if ((items[i].Typeable || items[i].Pickable) && prev.Element is Label l && prev.Indent == items[i].Indent && !string.IsNullOrWhiteSpace(l.Text))
+                    items[i].Keys.Add(l.Text.Trim());
+            }
+
             lock (Phone.Dialogs)
             {
                 foreach (var d in Phone.Dialogs.Where(d => d.IsOpen))
@@ -192,6 +200,13 @@ namespace ELRITO.Host
         }
 
         string NameOf(Element e) => e != null && names.TryGetValue(e, out var n) ? " #" + n : (!string.IsNullOrEmpty(e?.AutomationId) ? " #" + e.AutomationId : "");
+
+        /// <summary>The first items of a long list, and how many there are.</summary>
+        static string Few(IEnumerable list)
+        {
+            var all = list.Cast<object>().Select(o => o?.ToString()).ToList();
+            return all.Count <= 12 ? string.Join(", ", all) : string.Join(", ", all.Take(10)) + $", ... ({all.Count} items)";
+        }
 
         static string Q(string s) => "\"" + (s ?? "").Replace("\n", "\\n") + "\"";
 
@@ -266,7 +281,7 @@ namespace ELRITO.Host
                     return;
                 case Picker pk:
                     var sel = pk.SelectedIndex >= 0 && pk.SelectedIndex < pk.Items.Count ? pk.Items[pk.SelectedIndex] : null;
-                    it = Add(pk, scope, indent, $"picker{NameOf(pk)} = {(sel == null ? "(none)" : Q(sel))}" + (string.IsNullOrEmpty(pk.Title) ? "" : $" (title {Q(pk.Title)})") + $" items: {string.Join(", ", pk.Items)}{tap}{off}");
+                    it = Add(pk, scope, indent, $"picker{NameOf(pk)} = {(sel == null ? "(none)" : Q(sel))}" + (string.IsNullOrEmpty(pk.Title) ? "" : $" (title {Q(pk.Title)})") + $" items: {Few(pk.Items)}{tap}{off}");
                     Keys(it, pk, pk.Title, sel);
                     it.Pickable = true;
                     return;
@@ -333,6 +348,8 @@ namespace ELRITO.Host
                     return;
             }
 
+            if (!(e is View) && e.GetType().Assembly != typeof(Element).Assembly && ForeignRow(e, scope, indent)) return;
+
             var children = Children(e);
             if (e is View && children.Count == 0 && !(e is Layout) && !(e is ContentView))
             {
@@ -345,7 +362,7 @@ namespace ELRITO.Host
             if (tap != "" || (e is Element && !(e is View) && TextOf(e) != null))
             {
                 var t = e is View ? null : TextOf(e);
-                it = Add(e, scope, indent, (e is View ? "area" : e.GetType().Name.ToLowerInvariant()) + NameOf(e) + (t == null ? "" : " " + Q(t)) + tap + off + (children.Count > 0 ? ":" : ""));
+                it = Add(e, scope, indent, (e is View ? (children.Count == 0 ? "background" : "area") : e.GetType().Name.ToLowerInvariant()) + NameOf(e) + (t == null ? "" : " " + Q(t)) + tap + off + (children.Count > 0 ? ":" : ""));
                 Keys(it, e, t);
                 if (children.Count == 0) it.Keys.Add("background");
                 indent++;
@@ -359,16 +376,55 @@ namespace ELRITO.Host
             var list = ((IElementController)e).LogicalChildren.Where(c => !(c is Page)).ToList();
             if (list.Count == 0 && e is IEnumerable en && !(e is View && e is Layout))
                 foreach (var o in en) if (o is Element el) list.Add(el);
-            if (list.Count == 0)
+            if (list.Count == 0 && e.GetType().Assembly != typeof(Element).Assembly)
             {
-                var root = e.GetType().GetProperty("Root", BindingFlags.Instance | BindingFlags.Public);
-                if (root != null && root.GetIndexParameters().Length == 0 && root.GetValue(e) is IEnumerable r)
+                foreach (var name in new[] { "Root", "Sections", "Cells", "Children" })
                 {
-                    if (r is Element re) list.Add(re);
-                    else foreach (var o in r) if (o is Element el) list.Add(el);
+                    var prop = e.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+                    if (prop == null || prop.GetIndexParameters().Length != 0) continue;
+                    var value = prop.GetValue(e);
+                    if (value is Element re) list.Add(re);
+                    else if (value is IEnumerable r) foreach (var o in r) if (o is Element el) list.Add(el);
                 }
             }
             return list;
+        }
+
+        static object Prop(object o, string name) =>
+            o.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public) is PropertyInfo p && p.GetIndexParameters().Length == 0 ? p.GetValue(o) : null;
+
+        static PropertyInfo PropInfo(object o, string name) => o.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+
+        /// <summary>A row of another library (e.g. a settings cell): a switch (On), an item picker
+        /// (Items + SelectedItem) or a time picker (Time). False for anything else.</summary>
+        bool ForeignRow(Element e, string scope, int indent)
+        {
+            var title = TextOf(e);
+            var kind = e.GetType().Name.ToLowerInvariant();
+            Item it;
+            if (PropInfo(e, "On")?.PropertyType == typeof(bool))
+            {
+                it = Add(e, scope, indent, $"{kind}{NameOf(e)} {Q(title)} {((bool)Prop(e, "On") ? "on" : "off")}");
+                Keys(it, e, title, "switch");
+                return true;
+            }
+            if (PropInfo(e, "Items") != null && PropInfo(e, "SelectedItem") != null)
+            {
+                var list = (Prop(e, "Items") as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+                var sel = Prop(e, "SelectedItem");
+                it = Add(e, scope, indent, $"{kind}{NameOf(e)} {Q(title)} = {(sel == null ? "(none)" : Q(sel.ToString()))} items: {Few(list)}");
+                Keys(it, e, title, sel?.ToString());
+                it.Pickable = true;
+                return true;
+            }
+            if (PropInfo(e, "Time")?.PropertyType == typeof(TimeSpan))
+            {
+                it = Add(e, scope, indent, $"{kind}{NameOf(e)} {Q(title)} = {((TimeSpan)Prop(e, "Time")).ToString("hh\\:mm")}");
+                Keys(it, e, title);
+                it.Pickable = true;
+                return true;
+            }
+            return false;
         }
 
         static readonly string[] textProps = { "Text", "Title", "Label", "ValueText", "Description", "Detail" };
@@ -661,6 +717,12 @@ namespace ELRITO.Host
                     return "tapped " + cell.GetType().Name;
                 }
                 if (!(cur is View) && Command(cur, out var ran)) return ran;
+                if (!(cur is View) && PropInfo(cur, "On")?.PropertyType == typeof(bool) && PropInfo(cur, "On").CanWrite)
+                {
+                    var on = !(bool)Prop(cur, "On");
+                    PropInfo(cur, "On").SetValue(cur, on);
+                    return "switch " + (on ? "on" : "off");
+                }
             }
             return "nothing happens";
         }
@@ -744,6 +806,20 @@ namespace ELRITO.Host
                 case TimePicker tp:
                     tp.Time = TimeSpan.ParseExact(value, "hh\\:mm", CultureInfo.InvariantCulture);
                     return "picked " + value;
+            }
+            if (PropInfo(e, "Items") != null && PropInfo(e, "SelectedItem") != null)
+            {
+                var list = (Prop(e, "Items") as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+                var found = list.FirstOrDefault(o => string.Equals(o?.ToString()?.Trim(), value, StringComparison.OrdinalIgnoreCase));
+                if (found == null && value.StartsWith("#") && int.TryParse(value.Substring(1), out var k) && k >= 1 && k <= list.Count) found = list[k - 1];
+                if (found == null) return $"error: no item '{value}' (items: {string.Join(", ", list)})";
+                PropInfo(e, "SelectedItem").SetValue(e, found);
+                return $"picked {Q(found.ToString())}";
+            }
+            if (PropInfo(e, "Time")?.PropertyType == typeof(TimeSpan))
+            {
+                PropInfo(e, "Time").SetValue(e, TimeSpan.ParseExact(value, "hh\\:mm", CultureInfo.InvariantCulture));
+                return "picked " + value;
             }
             return "error: not a picker";
         }

@@ -87,11 +87,16 @@ namespace Xamarin.Forms.Platform.Android
         /// app's Personal / ApplicationData folders (where the database lives), as on Android.</summary>
         public static void UseDataFolder(string folder)
         {
+            // On Android, Personal is the app's files folder and ApplicationData its .config
+            // subfolder; .NET on Linux takes them from XDG_DOCUMENTS_DIR and XDG_CONFIG_HOME (and
+            // answers "" for a folder that does not exist, so both are created).
             folder = System.IO.Path.GetFullPath(folder);
-            System.IO.Directory.CreateDirectory(folder);
+            var config = System.IO.Path.Combine(folder, ".config");
+            System.IO.Directory.CreateDirectory(config);
             Environment.SetEnvironmentVariable("ELRITO_DATA_DIR", folder);
             Environment.SetEnvironmentVariable("HOME", folder);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(folder, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", folder);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
         }
 
         /// <summary>Starts the app as Android does, on the UI thread: the Application (its

@@ -6,6 +6,7 @@ using Android.Gms.Ads;
 using PrivaLix.helper;
 using PrivaLix.config;
 
+[assembly: ExportRenderer(typeof(PrivaLix.helper.AdBanner), typeof(PrivaLix.Platform.Droid.AdmobBanner))]
 namespace PrivaLix.Platform.Droid
 {
     /// <summary>
