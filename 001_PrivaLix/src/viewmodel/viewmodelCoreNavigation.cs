@@ -130,8 +130,8 @@ namespace PrivaLix.viewmodel
             {
                 CoreLog.debug($"PrivaLix.viewmodelCoreNavigation PropertyChanged {e.PropertyName}");
 
-                // Reacts only to a change named "Navigation". Other property names are ignored.
-                if (e.PropertyName == "Navigation")
+                // Reacts only to a change of MasterDetail_Navigation. Other property names are ignored.
+                if (e.PropertyName == "MasterDetail_Navigation")
                 {
                     if (Page_List.Count > 0)
                     {
