@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using ELRITO.ic_class;
 using Xamarin.Forms.Platform.Android;
@@ -60,6 +61,20 @@ namespace ELRITO.Tests
             Assert.Equal(5, person.Person_HeightFT);
             Assert.Equal(7, person.Person_HeightIN);
             Assert.Equal(170.2, person.Person_HeightInCM);
+        }
+
+        [Fact]
+        public void Language_picker_opens_the_language_layer_and_sets_the_tapped_language()
+        {
+            string folder = AppRun.New_Data_Folder();
+            string output = AppRun.Run(folder, "tap Language", "show", "tap Deutsch");
+
+            Assert.Contains("layer 1: layerLanguage_Change", output);
+            string screen = AppRun.Last_Screen(output);
+            Assert.DoesNotContain("layerLanguage_Change", screen);
+            Assert.Contains("label \"Deutsch\"", screen);
+            using var preferences = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "preferences.json")));
+            Assert.Equal("de", preferences.RootElement.GetProperty("Language_Selected").GetProperty("Value").GetString());
         }
 
         [Fact]
