@@ -78,10 +78,14 @@ namespace ELRITO.Tests
         }
 
         [Fact]
-        public void Back_press_with_no_layer_open_ends_the_app()
+        public void Back_press_closes_the_open_layer_first_and_then_ends_the_app()
         {
-            string output = AppRun.Run(AppRun.New_Data_Folder(), "back");
-            Assert.Contains("back: the app has ended", output);
+            string output = AppRun.Run(AppRun.New_Data_Folder(), "tap Language", "back", "show", "back");
+
+            string after_first_back = output.Substring(output.IndexOf("> back"), output.IndexOf("> show") - output.IndexOf("> back"));
+            Assert.DoesNotContain("layerLanguage_Change", after_first_back);
+            Assert.DoesNotContain("the app has ended", after_first_back);
+            Assert.Contains("back: the app has ended", output.Substring(output.IndexOf("> show")));
         }
 
         [Fact]
