@@ -16,10 +16,16 @@ namespace ELRITO.Droid
 		public partial class Drawable
 		{
 			// aapt resource value: 0x7F020000
-			public const int icoArrowDown = 2130837504;
+			public const int elvedor_launcher_icon = 2130837504;
 
 			// aapt resource value: 0x7F020001
-			public const int notification_icon = 2130837505;
+			public const int icoArrowDown = 2130837505;
+
+			// aapt resource value: 0x7F020002
+			public const int language_globel = 2130837506;
+
+			// aapt resource value: 0x7F020003
+			public const int notification_icon = 2130837507;
 
 			private Drawable()
 			{
