@@ -89,13 +89,13 @@ namespace PrivaLix
         }
 
         /// <summary>
-        /// A user change stamps "&lt;key&gt;_Last_ED_DT", which CoreUserSync compares with the last
-        /// sync; values that come from a sync pass false and are not sent back.
+        /// A user change of a synced key stamps "&lt;key&gt;_Last_ED_DT", which CoreUserSync compares
+        /// with the last sync; values that come from a sync pass false and are not sent back.
         /// </summary>
         public static void SaveType(string Key, object Value, Type T, bool User_Sync_Change)
         {
             CorePreferences.Set(Key, Value, T);
-            if (User_Sync_Change && !Key.EndsWith("_Last_ED_DT"))
+            if (User_Sync_Change && CoreUserConfig.User_App_Cache_Sync_Possible.ContainsKey(Key))
             {
                 CorePreferences.Set(Key + "_Last_ED_DT", DateTime.UtcNow, typeof(DateTime));
             }

@@ -43,5 +43,18 @@ namespace ELRITO.Tests
             Assert.Equal("4W", CoreRun.Get<string>("WeightStatsSelectedRange"));
             Assert.False(CoreRun.Get<bool>("First_Setup_Finish", null, false));
         }
+
+        [Fact]
+        public void A_user_change_of_a_synced_setting_is_sent_with_the_next_sync_and_a_synced_value_is_not()
+        {
+            CoreRun.Save<System.DateTime>("User_Last_Sync_DateTime", System.DateTime.UtcNow.AddSeconds(-1));
+
+            CoreRun.Save<string>("Notification_Interval_Weigh", "2D");
+            CoreRun.SaveType("Notification_Hour_Weigh", "08:00", typeof(string), false);
+
+            var to_sync = CoreUserSync.Get_User_App_Cache_List_To_Sync();
+            Assert.Equal("2D", to_sync["Notification_Interval_Weigh"]);
+            Assert.False(to_sync.ContainsKey("Notification_Hour_Weigh"));
+        }
     }
 }
