@@ -21,6 +21,12 @@ namespace ELRITO.ic_class
         /// </summary>
         public bool Can_Calculate { get; private set; }
 
+        /// <summary>
+        /// Whether the entries of the picked unit are empty or numbers; hidden entries are not judged.
+        /// </summary>
+        public bool Height_Is_Numeric { get; private set; }
+        public bool Weight_Is_Numeric { get; private set; }
+
         public double UserHeightCMDouble { get; private set; }
         public double UserHeightFTDouble { get; private set; }
         public double UserHeightINDouble { get; private set; }
@@ -36,14 +42,15 @@ namespace ELRITO.ic_class
         /// </summary>
         public classBMI_Check(string HeightPicker, string HeightCM, string HeightFT, string HeightIN, string WeightPicker, string WeightKG, string WeightLB)
         {
-            Try_Parse(HeightCM, out double height_CM);
-            Try_Parse(HeightFT, out double height_FT);
-            Try_Parse(HeightIN, out double height_IN);
-            Try_Parse(WeightKG, out double weight_KG);
-            Try_Parse(WeightLB, out double weight_LB);
+            bool height_CM_Ok = Try_Parse(HeightCM, out double height_CM);
+            bool height_FT_Ok = Try_Parse(HeightFT, out double height_FT);
+            bool height_IN_Ok = Try_Parse(HeightIN, out double height_IN);
+            bool weight_KG_Ok = Try_Parse(WeightKG, out double weight_KG);
+            bool weight_LB_Ok = Try_Parse(WeightLB, out double weight_LB);
 
             if (HeightPicker == "cm")
             {
+                Height_Is_Numeric = height_CM_Ok;
                 UserHeightCMDouble = height_CM;
                 // e.g. 180 cm = 70.87 in, rounded to 71 in = 5 ft 11 in.
                 double total_Inch = Math.Round(height_CM / CM_Per_Inch);
@@ -52,6 +59,7 @@ namespace ELRITO.ic_class
             }
             else
             {
+                Height_Is_Numeric = height_FT_Ok && height_IN_Ok;
                 UserHeightFTDouble = height_FT;
                 UserHeightINDouble = height_IN;
                 UserHeightCMDouble = Math.Round((height_FT * 12 + height_IN) * CM_Per_Inch, 1);
@@ -60,11 +68,13 @@ namespace ELRITO.ic_class
 
             if (WeightPicker == "lb")
             {
+                Weight_Is_Numeric = weight_LB_Ok;
                 UserWeightLBDouble = weight_LB;
                 UserWeightInKGDouble = Math.Round(weight_LB * KG_Per_LB, 1);
             }
             else
             {
+                Weight_Is_Numeric = weight_KG_Ok;
                 UserWeightInKGDouble = weight_KG;
                 UserWeightLBDouble = Math.Round(weight_KG / KG_Per_LB, 1);
             }

@@ -53,27 +53,6 @@ namespace ELRITO.ic_class
                 }
             }
 
-            // Only the entries of the picked unit are checked, the hidden ones are not read.
-            bool height_Ok;
-            if (HeightPicker == "cm")
-            {
-                height_Ok = classBMI_Check.Try_Parse(HeightCM, out _);
-            }
-            else
-            {
-                height_Ok = classBMI_Check.Try_Parse(HeightFT, out _) & classBMI_Check.Try_Parse(HeightIN, out _);
-            }
-
-            bool weight_Ok;
-            if (WeightPicker == "lb")
-            {
-                weight_Ok = classBMI_Check.Try_Parse(WeightLB, out _);
-            }
-            else
-            {
-                weight_Ok = classBMI_Check.Try_Parse(WeightKG, out _);
-            }
-
             classBMI_Check converted = new classBMI_Check(HeightPicker, HeightCM, HeightFT, HeightIN, WeightPicker, WeightKG, WeightLB);
 
             UserHeightCMDouble = converted.UserHeightCMDouble;
@@ -84,7 +63,7 @@ namespace ELRITO.ic_class
             UserWeightLBDouble = converted.UserWeightLBDouble;
             UserWeightInKGDouble = converted.UserWeightInKGDouble;
 
-            if (!height_Ok)
+            if (!converted.Height_Is_Numeric)
             {
                 errmsg += "\n" + Translator.Instance["Error_UserHeight_Not_Numeric"];
             }
@@ -93,7 +72,7 @@ namespace ELRITO.ic_class
                 errmsg += "\n" + Translator.Instance["Error_UserHeight_To_Height"];
             }
 
-            if (!weight_Ok)
+            if (!converted.Weight_Is_Numeric)
             {
                 errmsg += "\n" + Translator.Instance["Error_UserWeight_Not_Numeric"];
             }
