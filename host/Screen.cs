@@ -145,15 +145,7 @@ namespace ELRITO.Host
             while (page != null)
             {
                 list.Add(page);
-                page = page switch
-                {
-                    MasterDetailPage m => m.Detail,
-                    FlyoutPage f => f.Detail,
-                    NavigationPage n => n.CurrentPage,
-                    TabbedPage t => t.CurrentPage,
-                    CarouselPage c => c.CurrentPage,
-                    _ => null,
-                };
+                page = Phone.Inner(page);
             }
             return list;
         }

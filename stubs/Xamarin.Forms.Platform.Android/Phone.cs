@@ -236,7 +236,8 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        static Page Inner(Page p) => p switch
+        /// <summary>The page shown inside a container page (detail, current page), or null.</summary>
+        public static Page Inner(Page p) => p switch
         {
             MasterDetailPage m => m.Detail,
             FlyoutPage f => f.Detail,
