@@ -72,8 +72,8 @@ namespace ELRITO
 
         }
         /// <summary>
-        /// The handlers are hooked here and unhooked in OnSleep, so settings changed while the app
-        /// sleeps cause no resync. OnResume does not hook them again.
+        /// The handlers are hooked here and in OnResume, and unhooked in OnSleep, so settings changed
+        /// while the app sleeps cause no resync.
         /// </summary>
         protected override void OnStart()
         {
@@ -92,6 +92,8 @@ namespace ELRITO
         protected override void OnResume()
         {
             CoreLog.debug("App OnResume");
+            CoreViewmodel.CoreRun_Instance.PropertyChanged += CoreRun_Instance_PropertyChanged;
+            CoreViewmodel.CoreUserList_Instance.PropertyChanged += CoreUserList_Instance_PropertyChanged;
         }
 
         #region "helper
