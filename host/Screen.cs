@@ -636,7 +636,7 @@ namespace ELRITO.Host
                 if (n >= 1 && n <= kind.Count) return kind[n - 1];
             }
             var exact = candidates.Where(i => i.Keys.Any(k => string.Equals(k, target, StringComparison.OrdinalIgnoreCase))).ToList();
-            if (exact.Count > 0) return exact[0];
+            if (exact.Count > 0) return exact.FirstOrDefault(i => !(i.Element is Label) || Tappable(i.Element)) ?? exact[0];
             if (exactOnly) { error = $"error: nothing on screen is called '{target}'"; return null; }
             var partial = candidates.Where(i => i.Keys.Any(k => k.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
             if (partial.Count == 1) return partial[0];

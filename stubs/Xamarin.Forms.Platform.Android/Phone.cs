@@ -304,6 +304,9 @@ namespace Xamarin.Forms.Platform.Android
 
         // ---- the platform side (called by Forms.Init, the activity and the services) ----
 
+        // MessagingCenter holds subscribers weakly: the dialog handlers' subscriber lives as long as the platform.
+        static readonly object dialogSubscriber = new object();
+
         internal static void InstallPlatform(global::Android.Content.Context activity, string[] flags)
         {
             var first = !platformInstalled;
@@ -315,7 +318,7 @@ namespace Xamarin.Forms.Platform.Android
                 Device.SetIdiom(TargetIdiom.Phone);
                 Device.SetFlags(flags);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-                var subscriber = new object();
+                var subscriber = dialogSubscriber;
                 MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, a) =>
                     Open(new Dialog
                     {
@@ -383,6 +386,7 @@ namespace Xamarin.Forms.Platform.Android
                 if (!top.SendBackButtonPressed()) _ = app.NavigationProxy.PopModalAsync();
                 return true;
             }
+            if (MenuOpen) { MenuOpen = false; return true; }
             return app.MainPage?.SendBackButtonPressed() ?? false;
         }
 
