@@ -30,6 +30,10 @@ namespace ELRITO.Host
   menu                       open the side menu
   back | sleep | resume      the back key, app to background, app to foreground
   intent key=value ...       hand the activity a new intent (e.g. a notification tap)
+  token <token>              Firebase hands the app a new push token
+  push <json>                a Firebase data message arrives; its ""data"" is <json>
+                             ({""title"":..,""message"":..,""payload"":{""Action"":..,""Lang"":..,""Link"":..,""Version"":..,""ANA"":[..]}})
+  notification [<id>]        list the shown notifications, or tap the one with that id
   wait <seconds>             let time pass, then wait until idle";
 
         /// <summary>One thing on screen.</summary>
@@ -599,6 +603,17 @@ namespace ELRITO.Host
                         Phone.NewIntent(intent);
                         result = "intent sent";
                         break;
+                    case "token":
+                        Plugin.FirebasePushNotification.FirebasePushNotificationManager.Instance.RefreshToken(Unquote(rest));
+                        result = "token issued";
+                        break;
+                    case "push":
+                        Plugin.FirebasePushNotification.FirebasePushNotificationManager.Instance.Deliver(new Dictionary<string, object> { ["data"] = rest });
+                        result = "push delivered";
+                        break;
+                    case "notification":
+                        result = TapNotification(rest);
+                        break;
                     default: return "error: unknown command '" + cmd + "'\n" + Help;
                 }
             }
@@ -608,6 +623,20 @@ namespace ELRITO.Host
             }
             Phone.Idle(IdleLimit);
             return result;
+        }
+
+        /// <summary>Lists the shown notifications, or taps one: Android starts the activity with its ReturningData.</summary>
+        static string TapNotification(string id)
+        {
+            var shown = Plugin.LocalNotification.NotificationCenter.Current.Notifications;
+            if (id.Length == 0)
+                return shown.Count == 0 ? "no notifications" : string.Join("\n", shown.Select(n => $"notification {n.NotificationId} {Q(n.Title)} {Q(n.Description)}" + (n.NotifyTime.HasValue ? " at " + n.NotifyTime.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : "")));
+            var request = shown.LastOrDefault(n => n.NotificationId.ToString(CultureInfo.InvariantCulture) == id);
+            if (request == null) return $"error: no notification {id} is shown";
+            var intent = new Android.Content.Intent();
+            intent.Extras[Plugin.LocalNotification.NotificationCenter.ReturnRequest] = request.ReturningData;
+            Phone.NewIntent(intent);
+            return $"tapped notification {id}";
         }
 
         static string Unquote(string s)
