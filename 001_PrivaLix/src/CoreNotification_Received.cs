@@ -120,19 +120,20 @@ namespace PrivaLix
             if (Show && Notify_Code == "Advertise")
             {
                 CoreLog.debug("PushB7 CoreNotification_Received Firebase Advertise");
-                // With no stored consent preference, advertising is shown without checking consent.
+                // With no stored consent preference, advertising is shown without checking consent
+                // or language.
                 if (CorePreferences.ContainsKey("Mobile_Device_Allowed_Commercial"))
                 {
                     if (!CoreRun.Get<bool>("Mobile_Device_Allowed_Commercial"))
                     {
                         Show = false;
                     }
-                }
-                // Reads Language_Selected on every language check, so a missing value would
-                // fail here.
-                if (CoreRun.Get<string>("Language_Selected").ToUpper() != Notification_Lang)
-                {
-                    Show = false;
+                    // Reads Language_Selected on every language check, so a missing value would
+                    // fail here.
+                    if (CoreRun.Get<string>("Language_Selected").ToUpper() != Notification_Lang)
+                    {
+                        Show = false;
+                    }
                 }
             }
             //Фильтруем текст по языку интерфейса

@@ -41,11 +41,11 @@ namespace ELRITO.Tests
                 Push("push-no-action", "", "EN");
                 Push("push-excluded-version", "Notify_Just_Show", "EN", ",\"ANA\":[\"" + CoreConfig.Operation_System_String.ToLower() + CoreConfig.APP_Version + "\"]");
                 Push("push-other-version", "Notification_Version", "EN", ",\"Version\":\"android1\"");
-                Push("push-ad-de", "Advertise", "DE");
                 CoreRun.Save<bool>("Mobile_Device_Allowed_Commercial", false);
                 Push("push-ad-no-consent", "Advertise", "EN");
                 CoreRun.Save<bool>("Mobile_Device_Allowed_Commercial", true);
                 Push("push-ad-en", "Advertise", "EN");
+                Push("push-ad-de", "Advertise", "DE");
                 Assert.Equal(CorePushConfig.Notification_ID_Advertise, NotificationCenter.Current.Notifications.Single(n => n.Title == "push-ad-en").Android.ChannelId);
                 CoreRun.Save<bool>("Notification_Show_General", false);
                 Push("push-general-off", "Notify_Just_Show", "EN");
