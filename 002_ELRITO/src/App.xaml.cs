@@ -300,7 +300,7 @@ namespace ELRITO
                                 list_weight.Add(new EntryChart(i_loop, float.Parse(rows_one_weight[0].Weight_History_UserWeightInKG.ToString())));
                                 list_bmi.Add(new EntryChart(i_loop, float.Parse(rows_one_weight[0].Weight_History_UserBMI.ToString())));
                             }
-                            if (CoreRun.Get<bool>("Person_Show_Target_Weight"))
+                            if (Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Target_Weight_Exist)
                             {
                                 // The target line is drawn in kg only when the person's picker is
                                 // "kg". Any other picker value draws the pound value.

@@ -21,6 +21,11 @@ namespace ELRITO.ic_page {
         /// Holds "m" or "w". It starts as male until a saved choice is restored.
         /// </summary>
         private string UserSexGlobal = "m";
+
+        /// <summary>
+        /// True while Prefilled_View restores the entries, so Calculate_BMI stores no half-restored values.
+        /// </summary>
+        private bool PrefillRunning = false;
         
         /// <summary>
         /// This is static, so the last table computed is shared by every instance of this page.
@@ -80,8 +85,8 @@ namespace ELRITO.ic_page {
                 //---------------
                 this.Prefilled_View();
                 // Runs after Prefilled_View because restoring the picker selections can change
-                // which unit rows should show. The picker handlers also refresh the view and
-                // recalculate when a restored selection differs from index 0.
+                // which unit rows should show. The picker handlers also refresh the view when a
+                // restored selection differs from index 0.
                 this.Refresh_View();
                 //---------------
                 this.Calculate_BMI();
@@ -111,6 +116,7 @@ namespace ELRITO.ic_page {
         public void Prefilled_View() {
             //---------------
             CoreLog.debug("pageBMI_Calculator Prefilled_View start");
+            this.PrefillRunning = true;
             //---------------
             //get value from preferences
             if(CorePreferences.ContainsKey("UserAgePrefilled")) {
@@ -185,6 +191,7 @@ namespace ELRITO.ic_page {
                 int WeightIndex = this.UserWeightPicker.Items.IndexOf(CoreRun.Get<string>("UserWeightPickerPrefilled"));
                 if(WeightIndex >= 0) { this.UserWeightPicker.SelectedIndex = WeightIndex; }
             }
+            this.PrefillRunning = false;
             //---------------
         }
 
@@ -235,6 +242,7 @@ namespace ELRITO.ic_page {
         /// calculate_BMI calculate the values from user input like visual
         /// </summary>
         public void Calculate_BMI() {
+            if(this.PrefillRunning) { return; }
             //---------------
             CoreLog.debug("pageBMI_Calculator Calculate_BMI UserSexGlobal " + UserSexGlobal);
 

@@ -61,6 +61,7 @@ namespace ELRITO.ic_pagemodel
                 else if (e.PropertyName == "Person_Now")
                 {
                     OnPropertyChanged("Person_Now");
+                    OnPropertyChanged("Person_Target_Weight_Visible");
                 }
                 else if (e.PropertyName == "Weight_Stats_Label_List")
                 {
@@ -135,8 +136,8 @@ namespace ELRITO.ic_pagemodel
             }
         }
         /// <summary>
-        /// An empty weight list shows the "no stats" hint and hides both the chart and the stat
-        /// block. Weight_Charts is raised every time, even when no flag changed, so any binding on
+        /// An empty weight list shows the "no stats" hint and hides the chart; the range buttons
+        /// stay. Weight_Charts is raised every time, even when no flag changed, so any binding on
         /// it re-reads.
         /// </summary>
         public void Weight_Charts_Check()
@@ -282,6 +283,7 @@ namespace ELRITO.ic_pagemodel
                 // needs a matching Change_Stats_To_Button_<Value>_Background property.
                 OnPropertyChanged("Change_Stats_To_Button_" + Previous_Value + "_Background");
                 OnPropertyChanged("Change_Stats_To_Button_" + Value + "_Background");
+                OnPropertyChanged("Person_Target_Weight_Visible");
                 App.Refresh_Stat_List();
             }
         }
