@@ -29,7 +29,13 @@ namespace PrivaLix
 		/// <param name="Snackbar_Text">Snackbar_ Text.</param>
 		/// <param name="Snackbar_Time">Snackbar_ Time.</param>
 		public static void Snackbar(string Snackbar_Text, int Snackbar_Time) {
-
+			// Shown as a plain layer holding the text, closed again after Snackbar_Time milliseconds.
+			LayerPage Snackbar_Layer = new LayerPage { Content = new Label { Text = Snackbar_Text, BackgroundColor = Color.White, Padding = 10 } };
+			CoreViewmodel.CoreLayerNavigation_Instance.Open (Snackbar_Layer);
+			Device.StartTimer (TimeSpan.FromMilliseconds (Snackbar_Time), () => {
+				CoreViewmodel.CoreLayerNavigation_Instance.Close (Snackbar_Layer);
+				return false;
+			});
 		}
 
 		/// <summary>

@@ -217,7 +217,8 @@ namespace ELRITO
                         // because user can altert last entry in person setup
                         if (rows_first_weight[0].Weight_History_Is_Last != 1)
                         {
-                            classWeight_History.Calculate_Person_Details(Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance.Person_Now);
+                            classWeight_History.Calculate_Person_Details(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now);
+                            Refresh_Person_List();
                         }
 
                         DateTime dt_start = CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC);

@@ -51,9 +51,10 @@ namespace ELRITO.ic_class
                         Weight_Before = Math.Round((float.Parse(objBMI_History.Weight_History_UserWeightKg.ToString())),1);
                     }
                     
-                    // Both fetched entries are flagged last, and their sync time is reset to
+                    // Only the newest entry, the last of the walk, is flagged last, so a newer
+                    // entry without the flag is noticed; the sync time of both is reset to
                     // DateTime.MinValue.
-                    objBMI_History.Weight_History_Is_Last = 1;
+                    objBMI_History.Weight_History_Is_Last = objBMI_History == lsttable_weight_history.Last() ? 1 : 0;
                     objBMI_History.Weight_History_Last_Server_Sync_DateTime = DateTime.MinValue;
                     PrivaLix.debug.CoreLog.debugJSON("classWeight_History Calculate_Person_Details update", objBMI_History);
                     PrivaLix.CoreDB.Update(objBMI_History);

@@ -262,9 +262,9 @@ namespace ELRITO.ic_layer
                     {
                         DateTime history_insert_datetime = CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC);
                         // The date chosen in the picker always replaces the current UTC time read
-                        // on the line above, so the stored entry carries the picker's date, not
-                        // the save moment.
-                        history_insert_datetime = Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance.Weight_History_Insert_Date;
+                        // on the line above; the stored entry carries the picker's date with the
+                        // local time of this save, so each save gets its own moment.
+                        history_insert_datetime = Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance.Weight_History_Insert_Date.Date.Add(CoreClock.DateTimeNow(CoreClock.Clock_Format_Local).TimeOfDay);
 
 
                         classBMI PersonBMIObject = new classBMI(

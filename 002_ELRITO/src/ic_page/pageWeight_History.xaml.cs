@@ -103,6 +103,7 @@ namespace ELRITO.ic_page
                 }
                 else
                 {
+                    Pagemodel_Holder.Pagemodel_Weight_History_Instance.Weight_History_List = new List<viewmodelWeight_History>();
                     Pagemodel_Holder.Pagemodel_Weight_History_Instance.No_Weight_In_DB_Visible = true;
                     Pagemodel_Holder.Pagemodel_Weight_History_Instance.Weight_History_List_Visible = false;
                 }
@@ -163,6 +164,9 @@ namespace ELRITO.ic_page
                     App.Refresh_User_Content();
                 });
                 Refresh_List();
+                // The dashboard's charts drop the row, and its person is recalculated when the
+                // newest weight was deleted.
+                App.Refresh_Stat_List();
             }
         }
     }

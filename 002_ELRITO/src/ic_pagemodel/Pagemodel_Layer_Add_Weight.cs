@@ -114,8 +114,8 @@ namespace ELRITO.ic_pagemodel
             {
                 CoreLog.debug("Pagemodel_Layer_Add_Weight Person_Now_Store not null " + Person_Now_Store.Person_ID);
                 // Looks the person up by ID so Person_Now points at the row object in the current
-                // list rather than an old instance. If that ID is gone, Person_Now becomes null
-                // and the store is kept.
+                // list rather than an old instance. If that ID is gone, Person_Now keeps its
+                // person and the store is kept.
                 Person_Now = Person_List_OC.FirstOrDefault(x => x.Person_ID == Person_Now_Store.Person_ID);
             }
             else
@@ -136,6 +136,9 @@ namespace ELRITO.ic_pagemodel
             }
             set
             {
+                // A null assignment is ignored, like on the main page: a picker without items
+                // clears its selection and cannot unset the current person.
+                if (value == null) { return; }
                 // Raises Person_Now even when the value is unchanged, unlike the other setters.
                 CoreLog.debugJSON("Pagemodel_Layer_Add_Weight change Person_Now to", value);
                 person_Now = value;
@@ -258,8 +261,8 @@ namespace ELRITO.ic_pagemodel
         }
 
         /// <summary>
-        /// Computed from the picker selection. No change notification is raised for this property
-        /// or Person_WeightPickerIsLB when the unit changes.
+        /// Computed from the picker selection; raised with Person_WeightPickerIsLB when the unit
+        /// changes.
         /// </summary>
         public bool Person_WeightPickerIsKG
         {
@@ -329,6 +332,8 @@ namespace ELRITO.ic_pagemodel
                 {
                     person_WeightPicker_Selected = value;
                     OnPropertyChanged("Person_WeightPicker_Selected");
+                    OnPropertyChanged("Person_WeightPickerIsKG");
+                    OnPropertyChanged("Person_WeightPickerIsLB");
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace ELRITO.ic_viewmodel
                 // Positive changes get an explicit plus sign, e.g. 0.4 shows as +0.4 kg; zero and
                 // negative values print as they are.
                 if (Weight_Before_Diff > 0) { p = "+" + Weight_Before_Diff; } else { p = Weight_Before_Diff.ToString(); }
-                if (Weight_History_UserWeightPicker == "lb") {
+                if (Person_List_Data.Person_Target_WeightPicker == "lb") {
                     p = p + " lb";
                 }
                 else
@@ -249,9 +249,9 @@ namespace ELRITO.ic_viewmodel
             // zero instead of equalling the full weight.
             if (Weight_Before != 0)
             {
-                // The previous weight must be in this entry's unit, since it is subtracted from
-                // the lb or kg value picked here.
-                if (Weight_History_UserWeightPicker == "lb")
+                // The previous weight comes in the person's unit, so this entry's weight is taken
+                // in that unit too, whatever unit was picked for it.
+                if (Person_List_Data.Person_Target_WeightPicker == "lb")
                 {
                     weight_Diff_In = Weight_History_UserWeightLB - Weight_Before;
                 } else
