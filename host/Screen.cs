@@ -675,6 +675,8 @@ namespace ELRITO.Host
                     case SwitchCell sc: sc.On = !sc.On; return "switch " + (sc.On ? "on" : "off");
                     case Entry _:
                     case Editor _:
+                        var focus = typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(null) as BindablePropertyKey;
+                        if (focus != null) { ((IElementController)cur).SetValueFromRenderer(focus, true); ((IElementController)cur).SetValueFromRenderer(focus, false); }
                         return "focused (use: type)";
                     case Picker _:
                     case DatePicker _:
