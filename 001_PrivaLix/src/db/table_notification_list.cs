@@ -9,7 +9,7 @@ namespace PrivaLix.db
     [Table("notification_list")]
     public class table_notification_list
     {
-        [PrimaryKey, AutoIncrement]
+        [PrimaryKey]
         public int Notification_List_ID { get; set; }
         public string Notification_List_Type { get; set; }
         public string Notification_List_Key { get; set; }

@@ -105,12 +105,10 @@ namespace PrivaLix.debug
         }
 
         // Clear_All_Cache
-        async void Button_Clicked_3(object sender, EventArgs e)
+        void Button_Clicked_3(object sender, EventArgs e)
         {
-            // CoreRun and CorePreferences offer no way to remove stored values, so there is
-            // nothing to clear with; the list is only reloaded.
-            CoreLog.debug("pageDebug_Cache Clear_All_Cache not available");
-            await DisplayAlert("Clear_All_Cache", "Not available: CorePreferences has no clear function.", "OK");
+            // Removes every stored setting (with the index CorePreferences lists them by).
+            Xamarin.Essentials.Preferences.Clear();
             ReloadData(Constants.Reload.Reload_Parameters);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using PrivaLix.debug;
 using Xamarin.Essentials;
@@ -68,9 +69,18 @@ namespace PrivaLix.viewmodel
                     {
                         PropertyChanged -= CoreNavigation_PropertyChanged;
 
-                        // PushAsync is not awaited. Errors thrown synchronously are caught below,
-                        // and later ones are not.
-                        CoreViewmodel.CoreNavigation_Instance.MasterDetail_Navigation.Detail.Navigation.PushAsync(Page_To);
+                        INavigation Detail_Navigation = CoreViewmodel.CoreNavigation_Instance.MasterDetail_Navigation.Detail.Navigation;
+                        // A page chosen again that is not on top leaves the stack it is on (this one,
+                        // or that of a replaced root page) and is pushed again.
+                        if (Detail_Navigation.NavigationStack.Last() != Page_To)
+                        {
+                            if (Detail_Navigation.NavigationStack.Contains(Page_To))
+                                Detail_Navigation.RemovePage(Page_To);
+                            Page_To.Parent = null;
+                            // PushAsync is not awaited. Errors thrown synchronously are caught below,
+                            // and later ones are not.
+                            Detail_Navigation.PushAsync(Page_To);
+                        }
                     }
                 }
                 catch (Exception e)

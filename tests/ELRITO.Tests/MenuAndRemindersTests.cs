@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using ELRITO.ic_page;
+using PrivaLix;
+using PrivaLix.interfaces;
+using PrivaLix.page;
+using SQLite;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace ELRITO.Tests
+{
+    [Collection("app")]
+    public class MenuPageTests
+    {
+        readonly AppFixture app;
+        public MenuPageTests(AppFixture app) { this.app = app; }
+
+        [Fact]
+        public void A_menu_page_chosen_again_shows_while_on_the_stack_and_after_a_new_root_page()
+        {
+            Page first_start = Phone.MainPage;
+            CoreRun.Save<bool>("First_Setup_Finish", true);
+            try
+            {
+                Phone.Run(() => DependencyService.Get<IPage_Manager>().Check_Flyout_Default_Page());
+                foreach (string line in new[] { "menu", "tap Settings", "tap About us", "menu", "tap Settings" }) { app.Screen.Do(line); }
+                Assert.IsType<pageSettings>(Phone.VisiblePage);
+
+                // A login builds a new root page and removes the login page, as CoreUserMaster does.
+                app.Screen.Do("menu");
+                app.Screen.Do("tap Log in");
+                Phone.Run(() => { DependencyService.Get<IPage_Manager>().Check_Flyout_Default_Page(); CoreMenu.Remove("menu_user_login"); });
+                app.Screen.Do("menu");
+                app.Screen.Do("tap Log in");
+                Assert.IsType<pageUser_Login>(Phone.VisiblePage);
+            }
+            finally
+            {
+                CoreRun.Save<bool>("First_Setup_Finish", false);
+                Phone.Run(() => Application.Current.MainPage = first_start);
+                Phone.Idle();
+            }
+        }
+    }
+
+    public class RemindersTests
+    {
+        [Fact]
+        public void Reminders_switched_on_and_then_off_leave_no_scheduled_notification()
+        {
+            string folder = AppRun.New_Data_Folder();
+            string output = AppRun.Run(folder, "type Name Anna", "type \"Your height\" 170", "tap Add person now", "menu", "tap Notifications",
+                "pick Interval \"Every 2 days\"", "pick Time 07:30", "pick Time 08:15", "tap Time to weigh yourself");
+
+            Assert.Contains("07:30:00", output);
+            var scheduled = new HashSet<string>();
+            foreach (Match line in Regex.Matches(output, @"notification (\d+) (cancelled|'.*' scheduled)"))
+            {
+                if (line.Groups[2].Value == "cancelled") { Assert.True(scheduled.Remove(line.Groups[1].Value), line.Value); }
+                else { scheduled.Add(line.Groups[1].Value); }
+            }
+            Assert.Empty(scheduled);
+            using var db = new SQLiteConnection(AppRun.Database(folder));
+            Assert.Equal(0, db.ExecuteScalar<int>("select count(*) from notification_list"));
+        }
+    }
+}
