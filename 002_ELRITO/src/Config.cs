@@ -37,7 +37,7 @@ namespace ELRITO {
 				PrivaLix.config.CoreConfig.Project_Url = "https://www.bodytrack.example/";
 				PrivaLix.config.CoreConfig.Project_Contact_Mail = "app@bodytrack.example";
 				PrivaLix.config.CoreConfig.Project_Impress_Url = "https://www.bodytrack.example/de/contact.html";
-				PrivaLix.config.CoreConfig.API_URL = "https://api.bodytrack.example/1.0/";
+				PrivaLix.config.CoreConfig.API_URL = System.Environment.GetEnvironmentVariable("ELRITO_API_URL") ?? "https://api.bodytrack.example/1.0/";
 				PrivaLix.config.CoreConfig.API_URL_Hash = "YOUR_API_URL_HASH";
 				PrivaLix.config.CoreConfig.Language_Fallback = "en";
 				PrivaLix.config.CoreConfig.Language_Possible = new System.Collections.Generic.Dictionary<string, string>(){

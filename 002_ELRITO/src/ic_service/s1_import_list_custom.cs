@@ -195,7 +195,8 @@ namespace ELRITO.ic_service {
         /// <summary>
         /// Sends the settings and the table rows changed since their last server sync (marked with
         /// DateTime.MinValue), stores the rows the answer brings back and marks the sent rows as
-        /// synced. Returns whether a sync was started, which needs a logged-in user.
+        /// synced. Rows that come back are matched on their hash and keep the local id. Returns
+        /// whether rows came back, i.e. whether a refresh of the lists follows.
         /// </summary>
         public bool Sync_User_Data(bool Send_User_Content_To_API) {
 
@@ -224,6 +225,7 @@ namespace ELRITO.ic_service {
 
             Dictionary<string, object> Answer = CoreUserSync.Start_To_Sync(Post, Send_User_Content_To_API);
 
+            bool Refresh_Follows = false;
             if (Answer.ContainsKey("Status") && Answer["Status"].ToString() == "1") {
                 DateTime Synced_DateTime = DateTime.UtcNow;
                 foreach (string Table_Name in Table_Mappings.Keys) {
@@ -235,14 +237,22 @@ namespace ELRITO.ic_service {
                         foreach (Newtonsoft.Json.Linq.JToken Row in (Newtonsoft.Json.Linq.JArray)Answer["User_Table_List_" + Table_Name]) {
                             object Row_Data = Row.ToObject(Table_Mappings[Table_Name].MappedType);
                             Table_Mappings[Table_Name].FindColumn(Sync_Columns[Table_Name]).SetValue(Row_Data, Synced_DateTime);
-                            CoreDB.InsertOrReplace(Row_Data);
+                            SQLite.TableMapping.Column Hash_Column = Table_Mappings[Table_Name].Columns.First(c => c.Name.EndsWith("_Hash_For_Server"));
+                            List<object> Local_Rows = CoreDB.Query(Table_Mappings[Table_Name], $"select * from {Table_Name} where {Hash_Column.Name}=?", Hash_Column.GetValue(Row_Data));
+                            if (Local_Rows.Count == 0) {
+                                CoreDB.Insert(Row_Data);
+                            } else {
+                                Table_Mappings[Table_Name].PK.SetValue(Row_Data, Table_Mappings[Table_Name].PK.GetValue(Local_Rows[0]));
+                                CoreDB.InsertOrReplace(Row_Data);
+                            }
                         }
                         User_Table_Has_Refreshed(Table_Name);
+                        Refresh_Follows = true;
                     }
                 }
             }
 
-            return Answer.Count > 0;
+            return Refresh_Follows;
         }
 
         public void User_Cache_Has_Refreshed(string Which_Cache_Has_Updated) {
