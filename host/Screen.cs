@@ -24,7 +24,7 @@ namespace ELRITO.Host
   show                       print the screen
   tap <text or name>         tap a button, label, row, toolbar item, switch ...
   type <name or placeholder> <text>   put text into an entry (quote a target with spaces: type ""Your name"" Max);
-                             ""entry 2"" / ""picker 1"" / ""button 2"" (tap) address the n-th of that kind on screen
+                             ""entry 2"" / ""picker 1"" address the n-th field of that kind on screen
   pick <picker name> <item>  choose an item (date pickers: yyyy-MM-dd, time pickers: HH:mm, or #index)
   answer <button text>       answer the open dialog (for a prompt: the text to enter)
   menu                       open the side menu
@@ -656,8 +656,8 @@ namespace ELRITO.Host
         {
             error = null;
             var candidates = Reachable().Where(i => i.Element != null && filter(i)).ToList();
-            // "entry 2", "picker 1", "button 2": the n-th of that kind on screen, for ones with no name or label of their own.
-            var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(entry|picker|button) (\d+)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            // "entry 2", "picker 1": the n-th of that kind on screen, for fields with no name or label.
+            var nth = System.Text.RegularExpressions.Regex.Match(target, @"^(entry|picker) (\d+)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (nth.Success)
             {
                 var kind = candidates.Where(i => i.Line.StartsWith(nth.Groups[1].Value.ToLowerInvariant())).ToList();
