@@ -89,7 +89,7 @@ namespace PrivaLix
 		/// <param name="Dialog_Text">Dialog_ Text.</param>
 		/// <param name="Dialog_Accept">Dialog_ Accept.</param>
 		/// <param name="Dialog_Cancel">Dialog_ Cancel.</param>
-		public static bool Dialog(string Dialog_Title, string Dialog_Text, string Dialog_Accept, string Dialog_Cancel) {
+		public static async System.Threading.Tasks.Task<bool> Dialog(string Dialog_Title, string Dialog_Text, string Dialog_Accept, string Dialog_Cancel) {
 			try {
 				if (Dialog_Text != "") {
 
@@ -106,14 +106,14 @@ namespace PrivaLix
 						}
 					});
 
-					// This blocks the calling thread until the user answers. If it is called on
-					// the UI thread, the queued lambda can never run, so the call deadlocks.
-					return doneSource.Task.Result;
+					// Waits for the answer without blocking the calling thread, so it may be
+					// awaited on the UI thread, where the queued lambda opens the alert.
+					return await doneSource.Task;
 
 				}
 			} catch (Exception ex) {
-				// A faulted task arrives here as an AggregateException through .Result, and the
-				// method then returns false.
+				// A faulted task rethrows its exception at the await, and the method then
+				// returns false.
 				CoreExceptionHandler.SentryCoreB7Exception (ex);
 			}
 			return false;

@@ -37,6 +37,8 @@ namespace Xamarin.Forms.Platform.Android
         static readonly object gate = new object();
         static UiThread ui;
         static bool platformInstalled;
+        // MessagingCenter holds its subscribers weakly: this one must live as long as the platform.
+        static readonly object subscriber = new object();
         static Application shownApp;
         static readonly List<Page> appeared = new List<Page>();
         static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
@@ -315,7 +317,6 @@ namespace Xamarin.Forms.Platform.Android
                 Device.SetIdiom(TargetIdiom.Phone);
                 Device.SetFlags(flags);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-                var subscriber = new object();
                 MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (page, a) =>
                     Open(new Dialog
                     {

@@ -560,11 +560,11 @@ namespace ELRITO.ic_pagemodel
         {
             get
             {
-                return new Command(() =>
+                return new Command(async () =>
                 {
                     // Deletes only after the user confirms the dialog. "No" leaves everything
                     // unchanged.
-                    if (CoreAlert.Dialog(Translator.Instance["Are_You_Sure"], Translator.Instance["Person_Sure_Text"], Translator.Instance["Yes"], Translator.Instance["No"]) == true)
+                    if (await CoreAlert.Dialog(Translator.Instance["Are_You_Sure"], Translator.Instance["Person_Sure_Text"], Translator.Instance["Yes"], Translator.Instance["No"]) == true)
                     {
                         Person_Delete(Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data);
                     }
