@@ -234,10 +234,10 @@ namespace ELRITO.ic_service {
                     }
 
                     if (Answer.ContainsKey("User_Table_List_" + Table_Name)) {
+                        SQLite.TableMapping.Column Hash_Column = Table_Mappings[Table_Name].Columns.First(c => c.Name.EndsWith("_Hash_For_Server"));
                         foreach (Newtonsoft.Json.Linq.JToken Row in (Newtonsoft.Json.Linq.JArray)Answer["User_Table_List_" + Table_Name]) {
                             object Row_Data = Row.ToObject(Table_Mappings[Table_Name].MappedType);
                             Table_Mappings[Table_Name].FindColumn(Sync_Columns[Table_Name]).SetValue(Row_Data, Synced_DateTime);
-                            SQLite.TableMapping.Column Hash_Column = Table_Mappings[Table_Name].Columns.First(c => c.Name.EndsWith("_Hash_For_Server"));
                             List<object> Local_Rows = CoreDB.Query(Table_Mappings[Table_Name], $"select * from {Table_Name} where {Hash_Column.Name}=?", Hash_Column.GetValue(Row_Data));
                             if (Local_Rows.Count == 0) {
                                 CoreDB.Insert(Row_Data);
