@@ -213,6 +213,12 @@ namespace ELRITO
                                 "Active"
                                 }
                             );
+                    // A person whose last active weight was deleted still shows it until recalculated.
+                    if (rows_first_weight.Count == 0 && !string.IsNullOrEmpty(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Weight_Last))
+                    {
+                        classWeight_History.Calculate_Person_Details(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now);
+                        Refresh_Person_List();
+                    }
                     if (rows_first_weight.Count > 0)
                     {
                         CoreLog.debugJSON("App Refresh_Stat_List first row", rows_first_weight[0], false);
@@ -305,18 +311,9 @@ namespace ELRITO
                             }
                             if (Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Target_Weight_Exist)
                             {
-                                // The target line is drawn in kg only when the person's picker is
-                                // "kg". Any other picker value draws the pound value.
-                                if (Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Target_WeightPicker == "kg")
-                                {
-                                    EntryChart row_target_weight = new EntryChart(i_loop, float.Parse(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Target_WeightKg.ToString()));
-                                    list_target_weight.Add(row_target_weight);
-                                }
-                                else
-                                {
-                                    EntryChart row_target_weight = new EntryChart(i_loop, float.Parse(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Target_WeightLB.ToString()));
-                                    list_target_weight.Add(row_target_weight);
-                                }
+                                // The target line is drawn in kg, the unit of the weight points.
+                                EntryChart row_target_weight = new EntryChart(i_loop, float.Parse(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Target_WeightKg.ToString()));
+                                list_target_weight.Add(row_target_weight);
                             }
                             i_loop++;
 

@@ -1,5 +1,6 @@
 // Stand-in for UltimateXF.Widget.Charts.SupportLineChartExtended: the line-chart view with its bindable chart data and configs.
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using UltimateXF.Widget.Charts.Models.Component;
 using UltimateXF.Widget.Charts.Models.LineChart;
@@ -14,6 +15,8 @@ namespace UltimateXF.Widget.Charts
                 {
                     var data = (LineChartData)n;
                     Console.WriteLine($"[UltimateXF] line chart got {(data == null ? "no data" : data.DataSets.Count + " data set(s)")}");
+                    foreach (var set in data?.DataSets ?? new System.Collections.Generic.List<ILineDataSetXF>())
+                        Console.WriteLine($"[UltimateXF]   {set.Label}: {string.Join(" ", set.Entries.Select(e => e.Y.ToString("0.#")))}");
                 });
 
         public static readonly BindableProperty XAxisProperty =

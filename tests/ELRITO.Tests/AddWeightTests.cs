@@ -56,5 +56,27 @@ namespace ELRITO.Tests
             Assert.Equal("27.7", person.Person_BMI_Last);
             Assert.Equal("", person.Person_Weight_Last_Diff);
         }
+
+        [Fact]
+        public void Deleting_all_weights_blanks_the_person_on_the_main_page()
+        {
+            string folder = AppRun.New_Data_Folder();
+            string output = AppRun.Run(folder, First_Start.Concat(Add_Weight("80")).Concat(Add_Weight("78.5"))
+                .Concat(new[] { "menu", "tap Weight history", "tap Delete all weights", "answer Yes", "back" }).ToArray());
+
+            Assert.DoesNotContain("78.5 kg", AppRun.Last_Screen(output));
+            var person = Assert.Single(AppRun.Persons(folder));
+            Assert.Equal(new[] { "", "", "", "" }, new[] { person.Person_Weight_Last, person.Person_BMI_Last, person.Person_Weight_Last_Diff, person.Person_Target_Weight_Diff });
+        }
+
+        [Fact]
+        public void A_target_in_pounds_is_drawn_in_kilograms_like_the_weight_points()
+        {
+            string output = AppRun.Run(AppRun.New_Data_Folder(), "type Name Bert", "type \"Your height\" 180", "pick \"picker 2\" lb", "type \"Target weight\" 165",
+                "tap Add person now", "tap Enter your current weight", "pick \"picker 2\" lb", "type \"entry 1\" 185", "tap Save weight", "tap checkbox");
+
+            Assert.Contains("[UltimateXF]   : 83.9\n", output);  // 185 lb
+            Assert.Contains("[UltimateXF]   : 74.8 ", output);   // 165 lb, not 165
+        }
     }
 }

@@ -68,6 +68,7 @@ namespace ELRITO.ic_class
             Person_List_Row.Table_Person_Data.Person_Weight_Last = "";
             Person_List_Row.Table_Person_Data.Person_BMI_Last = "";
             Person_List_Row.Table_Person_Data.Person_Weight_Last_Diff = "";
+            Person_List_Row.Table_Person_Data.Person_Target_Weight_Diff = "";
 
             if (lvmBMI_History.Count >= 1) 
             {
@@ -75,8 +76,7 @@ namespace ELRITO.ic_class
                 Person_List_Row.Table_Person_Data.Person_Weight_Last = lvmBMI_History[0].Weight_History_UserWeightText;
                 Person_List_Row.Table_Person_Data.Person_BMI_Last = lvmBMI_History[0].Weight_History_UserBMI.ToString();
 
-                // The target gap is written only when a target exists; otherwise the stored gap is
-                // left unchanged.
+                // The target gap is written only when a target exists; otherwise it stays empty.
                 if (Person_List_Row.Person_Target_Weight_Exist == true)
                 {
                     Person_List_Row.Table_Person_Data.Person_Target_Weight_Diff = lvmBMI_History[0].Person_Target_Weight_Diff_Text.ToString();

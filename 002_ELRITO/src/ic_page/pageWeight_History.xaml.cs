@@ -139,6 +139,7 @@ namespace ELRITO.ic_page
                         App.Refresh_User_Content();
                     });
                     Refresh_List();
+                    App.Refresh_Stat_List();
                 }
             }
 
