@@ -213,8 +213,8 @@ namespace ELRITO
                                 "Active"
                                 }
                             );
-                    // A person whose last active weight was deleted still shows it until recalculated.
-                    if (rows_first_weight.Count == 0 && !string.IsNullOrEmpty(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Weight_Last))
+                    // because user can altert last entry in person setup, or delete the last active one
+                    if (rows_first_weight.Count > 0 ? rows_first_weight[0].Weight_History_Is_Last != 1 : !string.IsNullOrEmpty(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now.Person_Weight_Last))
                     {
                         classWeight_History.Calculate_Person_Details(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now);
                         Refresh_Person_List();
@@ -222,12 +222,6 @@ namespace ELRITO
                     if (rows_first_weight.Count > 0)
                     {
                         CoreLog.debugJSON("App Refresh_Stat_List first row", rows_first_weight[0], false);
-                        // because user can altert last entry in person setup
-                        if (rows_first_weight[0].Weight_History_Is_Last != 1)
-                        {
-                            classWeight_History.Calculate_Person_Details(Pagemodel_Holder.Pagemodel_Main_Instance.Person_Now);
-                            Refresh_Person_List();
-                        }
 
                         DateTime dt_start = CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC);
                         // Range keys are "2W", "4W", "3M", "12M" and "All". Any other value leaves
