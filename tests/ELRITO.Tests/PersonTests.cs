@@ -41,5 +41,18 @@ namespace ELRITO.Tests
             Assert.Contains("[indexDefault > NavigationPage > pageMain]", screen);
             Assert.Contains("items: Anna - (Age: 0 / Height: 170 cm), Bert - (Age: 0 / Height: 185 cm)\n", screen);
         }
+
+        [Fact]
+        public void Editing_a_person_keeps_its_own_sex_and_reads_a_decimal_comma_in_the_height()
+        {
+            string folder = AppRun.New_Data_Folder();
+            AppRun.Run(folder, "type Name Anna", "type \"Your height\" 170", "tap Add person now", "menu", "tap Persons",
+                "tap Add new person", "type Name Berta", "tap fas-venus", "type \"Your height\" 182", "tap Add person now",
+                "tap Anna", "type \"Your height\" 180,5", "tap Save changes");
+
+            var anna = AppRun.Persons(folder).Single(p => p.Person_Name == "Anna");
+            Assert.Equal("m", anna.Person_Sex);
+            Assert.Equal((180.5, 5.0, 11.0), (anna.Person_HeightCM, anna.Person_HeightFT, anna.Person_HeightIN));
+        }
     }
 }

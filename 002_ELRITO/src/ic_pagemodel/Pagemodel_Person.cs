@@ -720,6 +720,10 @@ namespace ELRITO.ic_pagemodel
                 // The name cannot be changed while editing.
                 Pagemodel_Holder.Pagemodel_Person_Instance.Person_Name_Entry_Enable = false;
                 Pagemodel_Holder.Pagemodel_Person_Instance.Person_Birthday_Entry = Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Person_Birth_Date;
+                Pagemodel_Holder.Pagemodel_Person_Instance.Person_Sex_Entry = Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Person_Sex;
+                Pagemodel_Holder.Pagemodel_Person_Instance.OnPropertyChanged("Person_Sex_Man_Color");
+                Pagemodel_Holder.Pagemodel_Person_Instance.OnPropertyChanged("Person_Sex_Woman_Color");
+                Pagemodel_Holder.Pagemodel_Person_Instance.OnPropertyChanged("Person_Sex_Diverse_Color");
                 // Both the metric and the imperial values are loaded. Only the unit picked below
                 // decides which ones are shown.
                 Pagemodel_Holder.Pagemodel_Person_Instance.Person_HeightCM_Entry = Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Person_HeightCM.ToString();
@@ -862,12 +866,11 @@ namespace ELRITO.ic_pagemodel
                     Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_Name = PrivaLix.CoreDB.Escape(Pagemodel_Holder.Pagemodel_Person_Instance.Person_Name_Entry);
                     Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_Sex = Pagemodel_Holder.Pagemodel_Person_Instance.Person_Sex_Entry;
                     Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_Birth_Date = Pagemodel_Holder.Pagemodel_Person_Instance.Person_Birthday_Entry.Date;
-                    // Unlike Person_Add, the raw height values come from the _Double getters.
-                    // These throw on empty text, for example an empty feet field while the unit is
-                    // cm. The catch then reports the error and nothing is saved.
-                    Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightCM = Pagemodel_Holder.Pagemodel_Person_Instance.Person_HeightCM_Double;
-                    Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightFT = Pagemodel_Holder.Pagemodel_Person_Instance.Person_HeightFT_Double;
-                    Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightIN = Pagemodel_Holder.Pagemodel_Person_Instance.Person_HeightIN_Double;
+                    // As in Person_Add, the raw height values come from the BMI check, which reads
+                    // "." and "," alike.
+                    Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightCM = _BMI_Check.UserHeightCMDouble;
+                    Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightFT = _BMI_Check.UserHeightFTDouble;
+                    Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightIN = _BMI_Check.UserHeightINDouble;
                     Pagemodel_Holder.Pagemodel_Person_Instance.Person_List_Row_Data.Table_Person_Data.Person_HeightPicker = Pagemodel_Holder.Pagemodel_Person_Instance.Person_HeightPicker_Selected.Key;
                     // The height in cm used for comparison still comes from the BMI check, so it
                     // follows the selected unit.
