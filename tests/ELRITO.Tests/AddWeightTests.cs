@@ -70,6 +70,16 @@ namespace ELRITO.Tests
         }
 
         [Fact]
+        public void A_closed_add_weight_layer_no_longer_checks_its_entry_when_the_person_changes()
+        {
+            string output = AppRun.Run(AppRun.New_Data_Folder(), First_Start.Concat(new[] {
+                "menu", "tap Persons", "tap Add new person", "type Name Bert", "type \"Your height\" 182", "tap Add person now", "back",
+                "tap Enter your current weight", "type \"entry 1\" abc", "answer OK", "back", "pick \"picker 1\" Bert" }).ToArray());
+
+            Assert.DoesNotContain("dialog", output.Substring(output.LastIndexOf("> pick")));
+        }
+
+        [Fact]
         public void A_target_in_pounds_is_drawn_in_kilograms_like_the_weight_points()
         {
             string output = AppRun.Run(AppRun.New_Data_Folder(), "type Name Bert", "type \"Your height\" 180", "pick \"picker 2\" lb", "type \"Target weight\" 165",

@@ -20,10 +20,23 @@ namespace ELRITO.ic_layer
         {
             InitializeComponent();
 
-            // The handler is attached to the shared page model instance and is never detached
-            // here, so every new layerAddWeight adds another subscriber to the same instance.
-            Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance.PropertyChanged += Pagemodel_Instance_PropertyChanged;
             BindingContext = Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance;
+        }
+
+        /// <summary>
+        /// The handler on the shared page model is attached while the layer is shown and detached
+        /// when it goes, so a closed layer no longer reacts to its changes.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance.PropertyChanged += Pagemodel_Instance_PropertyChanged;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            Pagemodel_Holder.Pagemodel_Layer_Add_Weight_Instance.PropertyChanged -= Pagemodel_Instance_PropertyChanged;
         }
 
 
