@@ -449,7 +449,7 @@ namespace ELRITO.ic_page {
                 CoreLog.debug("pageMain CoreAds_Check Initialize_Finish is true");
 
                 //---------------        
-                Task.Run(async () => {
+                Device.BeginInvokeOnMainThread(() => {
                     //---------------
                     CorePerformance.Track("pageMain CoreAds_Check Admob Banner Background");
 

@@ -353,9 +353,9 @@ namespace ELRITO.ic_page
 
                 CoreLog.debug("pageMain CoreAds_Check Initialize_Finish is true");
 
-                // The banner is built and added to AdBannerLayout from inside Task.Run, so this
-                // code runs on a worker thread and not the main thread.
-                Task.Run(async () =>
+                // The banner is built and added to AdBannerLayout on the main thread, as every
+                // change of the shown layout must be.
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     CorePerformance.Track("pageMain CoreAds_Check Admob Banner Background", true);
 

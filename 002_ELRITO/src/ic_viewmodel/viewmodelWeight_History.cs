@@ -137,7 +137,7 @@ namespace ELRITO.ic_viewmodel
                 // zero.
                 if (Person_List_Data != null)
                 {
-                    if (Person_List_Data.Person_Target_WeightPicker == "kg")
+                    if (Person_List_Data.Person_Target_WeightPicker != "lb")
                     {
                         // Uses the person's target unit, not the unit of this entry, e.g. a diff
                         // of -2.34 shows as -2.3 kg.
