@@ -240,7 +240,7 @@ namespace PrivaLix
                     try
                     {
                         CoreLog.debug("CoreDB Check_Path 1 not path check path");
-                        System.IO.File.Create(Database_Path + ".txt");
+                        System.IO.File.Create(Database_Path + ".txt").Dispose();
 
                         CoreRun.Save<string>("Core_DB_Path", "ApplicationData");
 
@@ -254,7 +254,7 @@ namespace PrivaLix
                         try
                         {
                             CoreLog.debug("CoreDB Check_Path 2 not path check path");
-                            System.IO.File.Create(Database_Path + ".txt");
+                            System.IO.File.Create(Database_Path + ".txt").Dispose();
 
                             CoreRun.Save<string>("Core_DB_Path", "Personal");
 
@@ -314,9 +314,9 @@ namespace PrivaLix
             }
 
 
-            // The file counts as present only when its journal companions exist on disk as well;
-            // otherwise Create_DB runs and overwrites from resources.
-            if ((File.Exists(wal)) && (File.Exists(wal)) && (File.Exists(shm)))
+            // The main file counts as present with or without its journal companions; only a
+            // missing file lets Create_DB run and copy from resources.
+            if (File.Exists(Database_Path_Cache))
             {
                 CoreDB.Database_File_Exist = true;
             }

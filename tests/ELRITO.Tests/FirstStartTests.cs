@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using ELRITO.ic_class;
+using SQLite;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -47,6 +49,26 @@ namespace ELRITO.Tests
             Assert.Equal("Active", person.Person_Status_For_Server);
 
             Assert.Contains("[indexDefault > NavigationPage > pageMain]", AppRun.Last_Screen(AppRun.Run(folder, "show")));
+        }
+
+        [Fact]
+        public void A_database_from_an_older_version_closed_without_journal_files_is_updated_and_keeps_its_rows()
+        {
+            string folder = AppRun.New_Data_Folder();
+            AppRun.Run(folder, "type Name Anna", "type \"Your height\" 170", "tap Add person now");
+            // An older version's row and version number; closing the file removes its -wal and -shm.
+            using (var db = new SQLiteConnection(AppRun.Database(folder))) { db.Execute("update person_list set Person_Status_For_Server = NULL"); }
+            string preferences = Path.Combine(folder, "preferences.json");
+            JsonNode stored = JsonNode.Parse(File.ReadAllText(preferences));
+            stored["DB_Version"]["Value"] = "20";
+            File.WriteAllText(preferences, stored.ToJsonString());
+            Assert.False(File.Exists(AppRun.Database(folder) + "-wal"));
+
+            AppRun.Run(folder, "show");
+
+            var person = Assert.Single(AppRun.Persons(folder));
+            Assert.Equal("Anna", person.Person_Name);
+            Assert.Equal("Active", person.Person_Status_For_Server);
         }
 
         [Fact]
