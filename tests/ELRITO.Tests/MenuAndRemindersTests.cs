@@ -43,6 +43,14 @@ namespace ELRITO.Tests
                 Phone.Idle();
             }
         }
+
+        [Fact]
+        public void Rate_app_opens_the_store_page_of_the_app_in_the_selected_language()
+        {
+            string output = AppRun.Run(AppRun.New_Data_Folder(), "type Name Anna", "type \"Your height\" 170", "tap Add person now", "menu", "tap Rate app", "wait 1");
+
+            Assert.Matches(@"open https://play\.google\.com/store/apps/details\?id=[\w.]+&hl=en\r?\n", output);
+        }
     }
 
     public class RemindersTests
