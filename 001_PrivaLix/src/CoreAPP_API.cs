@@ -99,18 +99,18 @@ namespace PrivaLix
 				postObject ["User_Login_Hash"] = CoreRun.Get<string> ("User_Login_Hash");
 			}
 
+			int Stat_Sync_Last_ID = 0;
 			if (CoreDB.CoreDB_Property.DB_Is_Perfect) {
 				if (CoreRun.Debug_Device == false) {
 					// send Stat_Sync
 					List<db.table_stat_sync> table_stat_syncs = CoreDB.Query<db.table_stat_sync> ("select * from stat_sync where 1");
 
-					// Rows are deleted right after they are serialized, before the request is
-					// sent. If the POST then fails, those stats are gone.
+					// The sent rows are deleted only once the server has answered, so a failed
+					// POST keeps them for the next call.
 					if (table_stat_syncs.Count > 0) {
 						postObject.Add ("Stat_Sync", JsonConvert.SerializeObject(table_stat_syncs));
 
-						// Cleanup
-						CoreDB.Execute("delete from stat_sync where 1");
+						Stat_Sync_Last_ID = table_stat_syncs [table_stat_syncs.Count - 1].Stat_Sync_ID;
 					}
 				} else {
 					// Debug devices discard the stats without sending them.
@@ -132,13 +132,16 @@ namespace PrivaLix
 				req.ContentType = "application/x-www-form-urlencoded";
 				req.ContentLength = sentData.Length;
 
-				Stream sendStream = req.GetRequestStream ();
-	
-				sendStream.Write (sentData, 0, sentData.Length);
-
-				sendStream.Close ();
+				using (Stream sendStream = req.GetRequestStream ()) {
+					sendStream.Write (sentData, 0, sentData.Length);
+				}
 
 				using (var httpResponse = req.GetResponse () as HttpWebResponse) {
+
+					// Cleanup
+					if (Stat_Sync_Last_ID > 0) {
+						CoreDB.Execute ("delete from stat_sync where Stat_Sync_ID<=?", Stat_Sync_Last_ID);
+					}
 
 					// This sets Internet_Is_Useable for a non-OK status and then falls through to
 					// the final null return. GetResponse normally throws a WebException for error
@@ -310,10 +313,9 @@ namespace PrivaLix
 				req.ContentType = "application/x-www-form-urlencoded";
 				req.ContentLength = sentData.Length;
 
-				Stream sendStream = req.GetRequestStream ();
-				sendStream.Write (sentData, 0, sentData.Length);
-
-				sendStream.Close ();
+				using (Stream sendStream = req.GetRequestStream ()) {
+					sendStream.Write (sentData, 0, sentData.Length);
+				}
 
 				using (var httpResponse = req.GetResponse () as HttpWebResponse) {
 

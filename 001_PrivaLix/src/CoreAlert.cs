@@ -17,8 +17,8 @@ namespace PrivaLix
 		/// </summary>
 		/// <value>The core dialog show after list.</value>
 		public static List<string> CoreDialog_Show_After_List {
-			// The list is only appended to and read. Show_Stored_Dialog does not remove entries,
-			// so stored texts stay in the list.
+			// Dialog appends to the list. Show_Stored_Dialog removes each text it shows, so
+			// only texts not yet shown stay in the list.
 			get;
 			set;
 		} = new List<string> ();
@@ -130,10 +130,11 @@ namespace PrivaLix
 		/// </summary>
 		public static async void Show_Stored_Dialog() {
 
-			foreach (string Dialog_Text in CoreDialog_Show_After_List) {
+			foreach (string Dialog_Text in CoreDialog_Show_After_List.ToArray ()) {
 				// Each text is checked on its own, so texts stay queued while no page exists.
 				// Every queued text uses the "Advice" title.
 				if (Xamarin.Forms.Application.Current.MainPage != null) {
+					CoreDialog_Show_After_List.Remove (Dialog_Text);
 					MainThread.BeginInvokeOnMainThread (() => {
 						Xamarin.Forms.Application.Current.MainPage.DisplayAlert (Translator.Instance ["Advice"], Dialog_Text, Translator.Instance ["OK"]);
 					});

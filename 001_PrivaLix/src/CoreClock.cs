@@ -26,7 +26,7 @@ namespace PrivaLix
         {
             if (Clock_Format_Requested == Clock_Format_UTC)
                 input = input.ToLocalTime();
-            return (long)input.Subtract(DateTimeNow(Clock_Format_Requested)).TotalSeconds;
+            return (long)input.Subtract(DateTimeNow(Clock_Format_Local)).TotalSeconds;
         }
 
         public static string getDate(DateTime input, int Clock_Format_Requested)
@@ -142,7 +142,7 @@ namespace PrivaLix
         public static int getMonthsDiffs(DateTime DateTime_End, int Clock_Format_Requested)
         {
             var now = DateTimeNow(Clock_Format_Requested);
-            return DateTime_End.Month + (DateTime_End.Year * 12) - (now.Month + (now.Year * 12));
+            return now.Month + (now.Year * 12) - (DateTime_End.Month + (DateTime_End.Year * 12));
         }
 
         public static int getMonthsDiffs(DateTime DateTime_Start, DateTime DateTime_End, int Clock_Format_Requested)
@@ -310,7 +310,7 @@ namespace PrivaLix
         {
             if (Clock_Format_Requested == Clock_Format_UTC)
                 input = input.ToLocalTime();
-            return input.ToLocalTime().ToString("MMMM", Clock_CultureInfo);
+            return input.ToString("MMMM", Clock_CultureInfo);
         }
 
         // This method returns each day between 2 dates.

@@ -98,7 +98,7 @@ namespace PrivaLix
             if (text.Contains("script"))
                 return false;
 
-            return (WebUtility.HtmlDecode(text) != text);
+            return (WebUtility.UrlDecode(text) != text);
         }
 
         public static bool NeedsURLEncoding(string text)

@@ -40,11 +40,11 @@ namespace PrivaLix
 		public static void InitCalendarCrashFix()
 		{
 			string lang_current = System.Globalization.CultureInfo.CurrentCulture.ToString();
-			if (lang_current == "ar_SA")
+			if (lang_current == "ar-SA")
 			{
 				System.Globalization.UmAlQuraCalendar crashfix_ar_SA = new System.Globalization.UmAlQuraCalendar();
 			}
-			if (lang_current == "th_TH")
+			if (lang_current == "th-TH")
 			{
 				System.Globalization.ThaiBuddhistCalendar crashfix_th_TH = new System.Globalization.ThaiBuddhistCalendar();
 			}

@@ -13,8 +13,8 @@ namespace PrivaLix
     public class CoreTextlinkAds
     {
         /// <summary>
-        /// Shared result field. GetAds reads it after the lookups set it, so a later call can still
-        /// see an ad from an earlier type.
+        /// Shared result field. GetAds clears it and reads it after the lookups set it, so a call
+        /// sees only an ad of its own type.
         /// </summary>
         static viewmodelAd Ad_For_Format;
 
@@ -25,6 +25,7 @@ namespace PrivaLix
         public static viewmodelAd GetAds(string App_Ads_Type)
         {
             CoreLog.debug("CoreTextlinkAds GetAds start App_Ads_Type " + App_Ads_Type);
+            Ad_For_Format = null;
 
             // The returned Task is not awaited. The method has no awaits, so its body runs to
             // completion before GetAds checks Ad_For_Format.

@@ -96,9 +96,9 @@ namespace PrivaLix
 		/// <returns>The datein string</returns>
 		/// <param name="input">Input as DateTime.</param>
 		public static string getDateUS(DateTime input) {
-			// The slashes-free pattern has no culture-dependent separators, but the digits and
-			// calendar still come from CurrentCulture.
-			return input.ToString ("yyyy-MM-dd",CultureInfo.CurrentCulture);
+			// The invariant culture keeps the Gregorian calendar and separators whatever the
+			// device culture is.
+			return input.ToString ("yyyy-MM-dd",CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -107,10 +107,9 @@ namespace PrivaLix
 		/// <returns>The hours diffs as long</returns>
 		/// <param name="DateTime_End">Date time end.</param>
 		public static long getHoursDiffs(DateTime DateTime_End) {
-			// TimeSpan.Hours is only the hour component (0 to 23 or its negative), not the total
-			// hours. For example, 1 day 3 hours gives 3. Positive when DateTime_End is in the
-			// past.
-			return DateTimeNow ().Subtract (DateTime_End).Hours;
+			// The total hours, truncated toward zero. For example, 1 day 3 hours gives 27.
+			// Positive when DateTime_End is in the past.
+			return (long)DateTimeNow ().Subtract (DateTime_End).TotalHours;
 		}
 
 		/// <summary>

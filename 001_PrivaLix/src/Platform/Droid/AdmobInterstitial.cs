@@ -19,7 +19,7 @@ namespace PrivaLix.Platform.Droid
         public Task Display()
         {
             CoreLog.debug("AdmobInterstitial show");
-            // The returned task completes only through the listener callbacks below.
+            // With an ad unit, the returned task completes only through the listener callbacks below.
             var displayTask = new TaskCompletionSource<bool>();
 
             if (CoreConfig.Admob_Interstitial_AdUnitId_Android != "")
@@ -50,6 +50,10 @@ namespace PrivaLix.Platform.Droid
                 AdInterstitial.AdListener = AdInterstitialListener;
 
                 AdInterstitial.LoadAd(adRequestBuilder.Build());
+            }
+            else
+            {
+                displayTask.TrySetResult(false);
             }
 
             // WhenAll over a single task just waits for that task.
