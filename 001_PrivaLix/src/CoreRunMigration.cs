@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace PrivaLix
@@ -40,7 +41,7 @@ namespace PrivaLix
         /// Runs the one-time move from Application.Current.Properties into CoreRun storage. The
         /// CoreRunMigrationChecked flag makes later starts skip all of this.
         /// </summary>
-        public static void Initialize()
+        public static async Task Initialize()
         {
             CorePerformance.Track(MethodInfo.GetCurrentMethod().DeclaringType.ToString() + " Initialize");
 
@@ -130,9 +131,9 @@ namespace PrivaLix
                                     CoreRunMigration.App_Cache_Data["First_Start_Timestamp"] = Int64.Parse(CoreRunMigration.App_Cache_Data["First_Start_Timestamp"].ToString().Remove(Timestamp_Length - 3));
                                 }
 
-                                // The (long) cast needs the value to be boxed as a long. If no cut
-                                // happened, the value keeps its original boxed type.
-                                CoreRunMigration.App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect((long)CoreRunMigration.App_Cache_Data["First_Start_Timestamp"], CoreClock.Clock_Format_UTC); CoreRunMigration.App_Cache_Data.Remove("First_Start_Timestamp");
+                                // If no cut happened, the value keeps its original boxed type, so
+                                // it is converted rather than unboxed.
+                                CoreRunMigration.App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect(Convert.ToInt64(CoreRunMigration.App_Cache_Data["First_Start_Timestamp"]), CoreClock.Clock_Format_UTC); CoreRunMigration.App_Cache_Data.Remove("First_Start_Timestamp");
                             }
 
                             // Covers older caches that stored the first-start date as a number
@@ -144,7 +145,7 @@ namespace PrivaLix
                                 if (Timestamp_Length > 10) {
                                     CoreRunMigration.App_Cache_Data["First_Start_DateTime"] = Int64.Parse(CoreRunMigration.App_Cache_Data["First_Start_DateTime"].ToString().Remove(Timestamp_Length - 3));
                                 }
-                                CoreRunMigration.App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect((long)CoreRunMigration.App_Cache_Data["First_Start_DateTime"], CoreClock.Clock_Format_UTC);
+                                CoreRunMigration.App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect(Convert.ToInt64(CoreRunMigration.App_Cache_Data["First_Start_DateTime"]), CoreClock.Clock_Format_UTC);
                             }
 
                             // Old notification setting names are renamed to the keys the new store
@@ -222,10 +223,10 @@ namespace PrivaLix
                                 }
                             }
                             // Clearing and saving the old properties keeps the migrated values
-                            // from being read again. SavePropertiesAsync is not awaited, so the
-                            // method does not wait for the write.
+                            // from being read again. The write is awaited, so it is done before
+                            // the file is deleted below.
                             Application.Current.Properties.Clear();
-                            Application.Current.SavePropertiesAsync();
+                            await Application.Current.SavePropertiesAsync();
                         }
 
                         // Altes Cache löschen muss immer sein
@@ -304,8 +305,8 @@ namespace PrivaLix
 
                 if (App_Push_Data.Count > 0)
                 {
-                    // Only these two push keys are carried over. The rest of the block is
-                    // discarded.
+                    // Only these push keys are carried over, the legacy Firebase_UID as the
+                    // UID hash. The rest of the block is discarded.
                     if (App_Push_Data.ContainsKey("Notification_Last_Sync_DateTime"))
                     {
                         CoreRunMigration.App_Cache_Data["Notification_Last_Sync_DateTime"] = App_Push_Data["Notification_Last_Sync_DateTime"];
@@ -313,6 +314,10 @@ namespace PrivaLix
                     if (App_Push_Data.ContainsKey("Notification_UID"))
                     {
                         CoreRunMigration.App_Cache_Data["Notification_UID"] = App_Push_Data["Notification_UID"];
+                    }
+                    if (App_Push_Data.ContainsKey("Firebase_UID"))
+                    {
+                        CoreRunMigration.App_Cache_Data["Notification_UID_Hash"] = App_Push_Data["Firebase_UID"];
                     }
                     // Reset so that the next call does not pick up stale keys from this run.
                     App_Push_Data = new Dictionary<string, object>(); // ACHTUNG - Wichtig for Abstesten sonst immer new Key

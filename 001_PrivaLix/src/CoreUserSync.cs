@@ -95,20 +95,22 @@ namespace PrivaLix
 
                             if (return_Value.ContainsKey("Status") && return_Value["Status"].ToString() == "1")
                             {
-                                if (return_Value.ContainsKey("New_User_Last_Sync_DateTime"))
-                                {
-                                    // Stored only after a Status of "1". A failed post keeps the
-                                    // old mark, so the same entries are sent again next time.
-                                    CoreRun.Save("User_Last_Sync_DateTime", DateTime.Parse(return_Value["New_User_Last_Sync_DateTime"].ToString()));
-                                }
-
                                 CoreLog.debug("UserB7 CoreUserSync Start_To_Sync got answer");
 
                                 if (return_Value.ContainsKey("User_App_Cache_List"))
                                 {
                                     CoreLog.debug("UserB7 CoreUserSync Sync_User_Data sync contains User_App_Cache_List");
-                                    // A cast or conversion error here lands in the catch below.
+                                    // A cast or conversion error here lands in the catch below,
+                                    // before the new mark is stored.
                                     Save_User_App_Cache_From_Sync(((Newtonsoft.Json.Linq.JObject)return_Value["User_App_Cache_List"]).ToObject<Dictionary<string, object>>());
+                                }
+
+                                if (return_Value.ContainsKey("New_User_Last_Sync_DateTime"))
+                                {
+                                    // Stored only after a Status of "1" and the server values are
+                                    // applied. A failed post keeps the old mark, so the same
+                                    // entries are sent again next time.
+                                    CoreRun.Save("User_Last_Sync_DateTime", DateTime.Parse(return_Value["New_User_Last_Sync_DateTime"].ToString()));
                                 }
 
                             }

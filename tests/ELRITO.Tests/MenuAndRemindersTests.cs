@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using ELRITO.ic_page;
 using PrivaLix;
@@ -35,6 +37,29 @@ namespace ELRITO.Tests
                 app.Screen.Do("menu");
                 app.Screen.Do("tap Log in");
                 Assert.IsType<pageUser_Login>(Phone.VisiblePage);
+            }
+            finally
+            {
+                CoreRun.Save<bool>("First_Setup_Finish", false);
+                Phone.Run(() => Application.Current.MainPage = first_start);
+                Phone.Idle();
+            }
+        }
+
+        [Fact]
+        public void A_menu_tap_on_an_area_without_a_menu_entry_does_not_block_later_taps()
+        {
+            Page first_start = Phone.MainPage;
+            CoreRun.Save<bool>("First_Setup_Finish", true);
+            try
+            {
+                Phone.Run(() => DependencyService.Get<IPage_Manager>().Check_Flyout_Default_Page());
+                var menu = Assert.IsType<menuSlideDefault>(Phone.MenuPage);
+                // A row being rebound has no menu entry as its binding context for a moment.
+                Phone.Run(() => typeof(menuSlideDefault).GetMethod("OnMenuSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { new StackLayout(), EventArgs.Empty }));
+                app.Screen.Do("menu");
+                app.Screen.Do("tap Settings");
+                Assert.IsType<pageSettings>(Phone.VisiblePage);
             }
             finally
             {

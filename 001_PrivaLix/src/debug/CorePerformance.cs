@@ -32,6 +32,10 @@ namespace PrivaLix.debug
 
         public static Dictionary<string, DateTime> Performance_Group_Start_DateTime_List { get; set; } = new Dictionary<string, DateTime>();
         public static List<Dictionary<string, int>> Performance_Group_List { get; set; } = new List<Dictionary<string, int>>();
+        /// <summary>
+        /// Track runs on any thread, so the two collections above are only touched under this lock.
+        /// </summary>
+        private static readonly object Performance_Lock = new object();
 
         /// <summary>
         /// Debug devices create the opt-in file first, so they always take part when on Wi-Fi.
@@ -89,53 +93,56 @@ namespace PrivaLix.debug
 
                 CoreLog.debug(debug_Log);
                 
-                if (CorePerformance.Performace_Tracking_Allowed)
+                lock (Performance_Lock)
                 {
-                    if (isStart)
+                    if (CorePerformance.Performace_Tracking_Allowed)
                     {
-                        if (!Performance_Group_Start_DateTime_List.ContainsKey(Group))
+                        if (isStart)
                         {
-                            Performance_Group_Start_DateTime_List.Add(Group, DateTime.Now);
-                        }
+                            if (!Performance_Group_Start_DateTime_List.ContainsKey(Group))
+                            {
+                                Performance_Group_Start_DateTime_List.Add(Group, DateTime.Now);
+                            }
                         
-                    }
-                    else
-                    {
-                        //Finish
-                        if (CorePerformance.Performance_Group_Start_DateTime_List.ContainsKey(Group))
-                        {
-                            // Example: start at 10:00:00.000 and end at 10:00:01.250 give 1250.
-                            // Fractions are truncated.
-                            Duration_MS = (int) (DateTime.Now - CorePerformance.Performance_Group_Start_DateTime_List[Group]).TotalMilliseconds;
-                            CorePerformance.Performance_Group_Start_DateTime_List.Remove(Group);
                         }
+                        else
+                        {
+                            //Finish
+                            if (CorePerformance.Performance_Group_Start_DateTime_List.ContainsKey(Group))
+                            {
+                                // Example: start at 10:00:00.000 and end at 10:00:01.250 give 1250.
+                                // Fractions are truncated.
+                                Duration_MS = (int) (DateTime.Now - CorePerformance.Performance_Group_Start_DateTime_List[Group]).TotalMilliseconds;
+                                CorePerformance.Performance_Group_Start_DateTime_List.Remove(Group);
+                            }
 
-                        if (!MainThread.IsMainThread)
-                        {
-                            // Added after the lookup, so start and end still match on the plain
-                            // name.
-                            Group += " async";
-                        }
+                            if (!MainThread.IsMainThread)
+                            {
+                                // Added after the lookup, so start and end still match on the plain
+                                // name.
+                                Group += " async";
+                            }
 
-                        // One single-key dictionary per measurement, so repeated groups stay
-                        // separate, e.g. [{"Login":1250},{"Login":980}].
-                        CorePerformance.Performance_Group_List.Add(new Dictionary<string, int>() {
-                            [Group] = Duration_MS
-                        });
+                            // One single-key dictionary per measurement, so repeated groups stay
+                            // separate, e.g. [{"Login":1250},{"Login":980}].
+                            CorePerformance.Performance_Group_List.Add(new Dictionary<string, int>() {
+                                [Group] = Duration_MS
+                            });
                         
-                        if (CoreLog.Debug_Log_Active) {
-                            Console.WriteLine("PrivaLix.Performance "+Group+" "+Duration_MS);
+                            if (CoreLog.Debug_Log_Active) {
+                                Console.WriteLine("PrivaLix.Performance "+Group+" "+Duration_MS);
+                            }
+                        
                         }
-                        
-                    }
                     
-                    // After startup, about one in five tracked calls (Next(0, 5) yields 0 to 4),
-                    // starts included, triggers an upload.
-                    if(Performace_Start_Is_Finish && new Random().Next(0, 5) == 0)
-                    {
-                        CorePerformance.Performance_Send();
-                    }
+                        // After startup, about one in five tracked calls (Next(0, 5) yields 0 to 4),
+                        // starts included, triggers an upload.
+                        if(Performace_Start_Is_Finish && new Random().Next(0, 5) == 0)
+                        {
+                            CorePerformance.Performance_Send();
+                        }
                     
+                    }
                 }
                     
                 
@@ -162,7 +169,9 @@ namespace PrivaLix.debug
                 if (CoreLog.Debug_Log_Active && CorePerformance.Performance_Group_Start_DateTime_List.Count > 0)
                 {
                     // Iterates over a copy, so the pending list can change meanwhile.
-                    foreach (var item in new Dictionary<string, DateTime>(CorePerformance.Performance_Group_Start_DateTime_List)){
+                    Dictionary<string, DateTime> Missing_Close_List;
+                    lock (Performance_Lock) { Missing_Close_List = new Dictionary<string, DateTime>(CorePerformance.Performance_Group_Start_DateTime_List); }
+                    foreach (var item in Missing_Close_List){
                         Console.WriteLine("PrivaLix.Performance Missing Close "+item.Key);
                     }
                     
@@ -187,7 +196,7 @@ namespace PrivaLix.debug
                     
                     if (!System.IO.File.Exists(CorePerformance.Diagnostic_Data_Send_Path))
                     {
-                        File.Create(CorePerformance.Diagnostic_Data_Send_Path);
+                        File.Create(CorePerformance.Diagnostic_Data_Send_Path).Dispose();
                     }
                 }
                 else
@@ -237,8 +246,12 @@ namespace PrivaLix.debug
             {
                 CoreLog.debug("CorePerformance Performance_Send send "+CorePerformance.Performance_Session_ID);
 
-                List<Dictionary<string, int>> json_stat_temp = new List<Dictionary<string, int>>(CorePerformance.Performance_Group_List);
-                CorePerformance.Performance_Group_List = new List<Dictionary<string, int>>();
+                List<Dictionary<string, int>> json_stat_temp;
+                lock (Performance_Lock)
+                {
+                    json_stat_temp = new List<Dictionary<string, int>>(CorePerformance.Performance_Group_List);
+                    CorePerformance.Performance_Group_List = new List<Dictionary<string, int>>();
+                }
 
                 Task.Run(async () =>
                 {

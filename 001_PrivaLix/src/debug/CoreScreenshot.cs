@@ -26,6 +26,7 @@ namespace PrivaLix.debug
             var screenshot = CrossScreenshot.Current;
             byte[] screenshotData = await screenshot.CaptureAsync();
 
+            // Disposed with the form content below.
             System.IO.MemoryStream screenshotStream = new MemoryStream(screenshotData);
 
             String url = Screenshot_URL;
@@ -35,11 +36,11 @@ namespace PrivaLix.debug
             try
             {
                 
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 // url is absolute, so this base address does not take part in the request.
                 httpClient.BaseAddress = new Uri("https://screenshots.example/");
 
-                var form = new MultipartFormDataContent();
+                using var form = new MultipartFormDataContent();
 
                 HttpContent content = new StreamContent(screenshotStream);
 
@@ -93,7 +94,10 @@ namespace PrivaLix.debug
                 s.Seek(0, SeekOrigin.Begin);
 
             byte[] result = new byte[s.Length];
-            s.Read(result, 0, result.Length);
+            // Read may return fewer bytes than asked for, so it is repeated until all are read.
+            int offset = 0, count;
+            while (offset < result.Length && (count = s.Read(result, offset, result.Length - offset)) > 0)
+                offset += count;
 
             if (s.CanSeek)
                 s.Seek(pos, SeekOrigin.Begin);

@@ -58,7 +58,7 @@ namespace PrivaLix.helper
         
         /// <summary>
         /// Lookup order is project resources, then PrivaLix resources, then the server. If the server
-        /// reply lacks Status or Return_String, the key itself is returned.
+        /// reply lacks Status or Return_String, or a lookup throws, the key itself is returned.
         /// </summary>
         public string this[string text] {
             get {
@@ -109,9 +109,10 @@ namespace PrivaLix.helper
                 }
                 catch (Exception error)
                 {
-                    // Reported and swallowed. The getter then returns whatever was assigned last,
-                    // which is null if the first lookup threw.
+                    // Reported and swallowed. Every lookup runs only while nothing is found, so
+                    // the key itself is returned, as for a server reply without a text.
                     CoreExceptionHandler.SentryCoreB7Exception(error);
+                    result = text;
                 }
                 
 

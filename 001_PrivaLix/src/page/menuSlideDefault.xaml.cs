@@ -38,8 +38,8 @@ namespace PrivaLix.page
         {
             try
             {
-                // Ignores repeat taps while an entry is still opening; the flag is cleared only
-                // after Navigate_To returns.
+                // Ignores repeat taps while an entry is still opening; the flag is cleared once
+                // the tap is handled, also when it opens nothing or fails.
                 if (Menu_Has_Click_Right_Now) return;
                 Menu_Has_Click_Right_Now = true;
 
@@ -53,14 +53,13 @@ namespace PrivaLix.page
                     CoreMenu_Instance.Menu_CollectionView.SelectedItem = null;
                     CoreLog.debug("menuSlideDefault OnMenuSelected open " + Link_Open);
                     CoreMenu.Navigate_To(Link_Open);
-
-                    Menu_Has_Click_Right_Now = false;
                 }
             }
             catch (Exception ex)
             {
                 CoreExceptionHandler.SentryException(ex);
             }
+            Menu_Has_Click_Right_Now = false;
         }
     }
 

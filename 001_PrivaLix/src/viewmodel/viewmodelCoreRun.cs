@@ -65,9 +65,10 @@ namespace PrivaLix.viewmodel
                     // Save 
                     CoreRun.Save<string>("Language_Selected", Key);
 
-                    // Raises the storage key name rather than a property name. Bindings to this
-                    // property itself get no notice from here.
+                    // Raises the storage key name for the settings handlers, then this property
+                    // for its bindings.
                     OnPropertyChanged("Language_Selected");
+                    OnPropertyChanged("App_Cache_Data_Language_Selected_Selected");
                 }                  
             }
         }
@@ -108,6 +109,7 @@ namespace PrivaLix.viewmodel
 
                     // Call View Update
                     OnPropertyChanged("Language_Selected");
+                    OnPropertyChanged("App_Cache_Data_Language_Selected");
                 }
 
             }
@@ -714,9 +716,11 @@ namespace PrivaLix.viewmodel
                     Call_Notify_Property_Has_Changed = true;
                 }
 
+                // The key name is for the settings handlers, the property name for bindings.
                 if (Call_Notify_Property_Has_Changed)
                 {
                     OnPropertyChanged(Property_Name);
+                    OnPropertyChanged("App_Cache_Data_" + Property_Name);
                 }
 
                 // Start Direct an Sync
