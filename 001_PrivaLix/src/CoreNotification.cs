@@ -57,9 +57,9 @@ namespace PrivaLix
 				long[] Vibratiion_Data = new long[0];
 				if (NotificationB7_Data.Vibrate)
 				{
-					// A single 500 ms value is used as the vibration pattern; an empty array means
-					// no vibration.
-					Vibratiion_Data = new long[1] { 500 };
+					// No delay, then 500 ms of vibration (Android patterns start with an off time); an
+					// empty array means no vibration.
+					Vibratiion_Data = new long[2] { 0, 500 };
 				}
 				var request = new NotificationRequest{
 					NotificationId = Random_ID,
@@ -108,13 +108,13 @@ namespace PrivaLix
 					long[] Vibratiion_Data = new long[0];
 					if (New_Notification.Notification_List_Vibration == 1)
 					{
-						Vibratiion_Data = new long[1] { 500 };
+						Vibratiion_Data = new long[2] { 0, 500 };
 					}
 					var request = new NotificationRequest{
 						NotificationId = New_Notification.Notification_List_ID,
 						Title = New_Notification.Notification_List_Title,
 						Description = New_Notification.Notification_List_Message,
-						ReturningData = New_Notification.Notification_List_Type,
+						ReturningData = CoreCoding.SerializeToJson(new Dictionary<string, string>() { { "Type", New_Notification.Notification_List_Type } }),
 						NotifyTime = New_Notification.Notification_List_DateTime_Local
 					};
 					// Assumes request.Android is already non-null; a null would throw and end the

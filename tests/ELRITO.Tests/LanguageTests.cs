@@ -1,3 +1,7 @@
+using System;
+using System.Runtime.CompilerServices;
+using PrivaLix.helper;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace ELRITO.Tests
@@ -16,6 +20,23 @@ namespace ELRITO.Tests
             string english = AppRun.Last_Screen(output);
             Assert.Contains("label \"Language\"", english);
             Assert.Contains("label \"Add new person\"", english);
+        }
+    }
+
+    [Collection("app")]
+    public class LanguagePickerTests
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static WeakReference New_Picker() => Phone.Run(() => new WeakReference(new Language_Picker()));
+
+        [Fact]
+        public void A_language_picker_no_longer_used_is_freed()
+        {
+            WeakReference picker = New_Picker();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(picker.IsAlive);
         }
     }
 }

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ELRITO.ic_page;
 using PrivaLix;
+using PrivaLix.db;
 using PrivaLix.interfaces;
+using PrivaLix.manager;
 using PrivaLix.page;
 using SQLite;
 using Xamarin.Forms;
@@ -41,6 +43,36 @@ namespace ELRITO.Tests
                 CoreRun.Save<bool>("First_Setup_Finish", false);
                 Phone.Run(() => Application.Current.MainPage = first_start);
                 Phone.Idle();
+            }
+        }
+    }
+
+    [Collection("app")]
+    public class ReminderResyncTests
+    {
+        readonly AppFixture app;
+        public ReminderResyncTests(AppFixture app) { this.app = app; }
+
+        [Fact]
+        public void A_reminder_resync_that_failed_does_not_stop_the_next_one()
+        {
+            Phone.UseDataFolder(AppRun.New_Data_Folder());
+            try
+            {
+                CoreRun.Save<bool>("Notification_Weigh", true);
+                CoreRun.Save<string>("Notification_Interval_Weigh", "xD");   // an interval the resync fails on
+                Phone.Run(() => CoreNotification_Manager.Resync_Type_Notification("Weigh"));
+                CoreRun.Save<string>("Notification_Interval_Weigh", "1D");
+                CoreRun.Save<string>("Notification_Hour_Weigh", "06:45");
+                Phone.Run(() => CoreNotification_Manager.Resync_Type_Notification("Weigh"));
+
+                var reminders = CoreDB.Query<table_notification_list>("select * from notification_list where Notification_List_Type=?", new object[] { "Weigh" });
+                Assert.NotEmpty(reminders);
+                Assert.All(reminders, row => Assert.Equal(new System.TimeSpan(6, 45, 0), row.Notification_List_DateTime_Local.TimeOfDay));
+            }
+            finally
+            {
+                Phone.UseDataFolder(app.Data_Folder);
             }
         }
     }

@@ -1,5 +1,8 @@
 using System.Linq;
+using System.Threading.Tasks;
+using PrivaLix;
 using SQLite;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace ELRITO.Tests
@@ -19,6 +22,27 @@ namespace ELRITO.Tests
             Assert.All(dates, date => Assert.EndsWith("T07:30:00.000", date));
             var days = dates.Select(System.DateTime.Parse).OrderBy(date => date).ToList();
             Assert.All(days.Skip(1).Zip(days), pair => Assert.Equal(2, (pair.First - pair.Second).TotalDays));
+        }
+    }
+
+    [Collection("app")]
+    public class SleepTests
+    {
+        [Fact]
+        public void A_person_list_change_posted_just_before_the_app_goes_to_sleep_does_not_fail_on_the_UI_thread()
+        {
+            int errors = Phone.Errors.Count;
+            try
+            {
+                // A sync on a worker thread posts the change; the app goes to sleep before the post runs.
+                Phone.Run(() => { Task.Run(() => CoreViewmodel.CoreUserList_Instance.OnPropertyChanged("person_list")).Wait(); Phone.Activity.PerformPause(); });
+                Phone.Idle();
+                Assert.Equal(errors, Phone.Errors.Count);
+            }
+            finally
+            {
+                Phone.Resume();
+            }
         }
     }
 }

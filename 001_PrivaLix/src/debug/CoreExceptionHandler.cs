@@ -23,8 +23,8 @@ namespace PrivaLix.debug
         private static readonly string LINE_SEPARATOR = "\n";
         
         /// <summary>
-        /// async void, so callers cannot await it or catch its failures. It returns at the first
-        /// await and the report is sent later on a pool thread.
+        /// async void, so callers cannot await it; a failure while sending is dropped here. It
+        /// returns at the first await and the report is sent later on a pool thread.
         /// </summary>
         public static async void SentryException(Exception exception)
         {
@@ -35,6 +35,90 @@ namespace PrivaLix.debug
             // not a URL). The message is logged either way.
             if (Uri.IsWellFormedUriString(CoreConfig.Sentry_DSN, UriKind.Absolute))
             {
+                try
+                {
+                    await Task.Run(async () =>
+                    {
+                        String Environment = "production";
+                        if (CoreRun.Debug_Device)
+                        {
+                            Environment = "debug";
+                        }
+                    
+                        // The SDK is set up for each report. Disposing it at the end of the block
+                        // shuts it down again, so DSN, release and environment apply to this capture
+                        // only.
+                        using(SentrySdk.Init(o =>
+                        {
+                            o.Dsn = CoreConfig.Sentry_DSN;
+                            o.Debug = true;
+                            o.Release = CoreConfig.APP_Version.ToString();
+                            o.Environment = Environment;
+                        })) {
+                            //Versions und Device Daten einholen
+                            String errorReportString = "";
+
+                            StringBuilder device = new StringBuilder();
+                            device.Append("Device: ");
+                            device.Append(DeviceInfo.Model);
+                            device.Append("\n************ FIRMWARE ************\n");
+                            device.Append("System: ");
+                            device.Append(DeviceInfo.Platform);
+                            device.Append(LINE_SEPARATOR);
+                            device.Append("Release: ");
+                            device.Append(DeviceInfo.VersionString);
+                            device.Append(LINE_SEPARATOR);
+
+                            device.Append("\n************ APP ************\n");
+                            device.Append("Version: ");
+                            device.Append(AppInfo.VersionString);
+
+                            errorReportString = device.ToString();
+                            // Tags, extras and user are set on a temporary scope, so they stay out of
+                            // other captures.
+                            SentrySdk.CaptureException(exception, scope =>
+                            {
+                                scope.SetTag("Brand", DeviceInfo.Manufacturer);
+                                scope.SetTag("Device", DeviceInfo.Model);
+                                scope.SetTag("Operation_System", CoreConfig.Operation_System_String);
+                                scope.SetTag("Language_Device", CultureInfo.CurrentCulture.ToString());
+                                scope.SetTag("Language_App", CoreRun.Get<string>("Language_Selected"));
+
+                                // Step log with the newest entries first, as CoreLog writes it.
+                                scope.SetExtra("Error_Step_Log", CoreLog.Error_Step_Log);
+                            
+                                if (errorReportString != "") {
+                                    scope.SetExtra("Device", errorReportString);
+                                }
+
+                                scope.User = new SentryUser { Id = CoreRun.Get<int>("Mobile_Device_ID").ToString() };
+                            });
+                        }
+                    });
+                }
+                catch (Exception)
+                {
+                    // A report that fails is dropped; it must not fail the app.
+                }
+            }
+        }
+        
+        /// <summary>
+        /// Reports errors of the shared core. The release is the PrivaLix assembly version, so
+        /// GetB7Assembly must contain a "PrivaLix" entry, or the lookup throws inside the task and
+        /// nothing is sent.
+        /// </summary>
+        public static async void SentryCoreB7Exception(Exception exception)
+        {
+            
+            // Collected on the caller's thread, before the background task starts.
+            System.Collections.Generic.Dictionary<string, string> Assembly_List = CoreMaster.GetB7Assembly();
+
+            CoreLog.error(exception.Message);
+
+            var CoreDsn = "https://00000000000000000000000000000000@sentry.example/1";
+            try
+            {
                 await Task.Run(async () =>
                 {
                     String Environment = "production";
@@ -42,15 +126,12 @@ namespace PrivaLix.debug
                     {
                         Environment = "debug";
                     }
-                    
-                    // The SDK is set up for each report. Disposing it at the end of the block
-                    // shuts it down again, so DSN, release and environment apply to this capture
-                    // only.
+                
                     using(SentrySdk.Init(o =>
                     {
-                        o.Dsn = CoreConfig.Sentry_DSN;
+                        o.Dsn = CoreDsn;
                         o.Debug = true;
-                        o.Release = CoreConfig.APP_Version.ToString();
+                        o.Release = Assembly_List["PrivaLix"];
                         o.Environment = Environment;
                     })) {
                         //Versions und Device Daten einholen
@@ -72,8 +153,8 @@ namespace PrivaLix.debug
                         device.Append(AppInfo.VersionString);
 
                         errorReportString = device.ToString();
-                        // Tags, extras and user are set on a temporary scope, so they stay out of
-                        // other captures.
+
+
                         SentrySdk.CaptureException(exception, scope =>
                         {
                             scope.SetTag("Brand", DeviceInfo.Manufacturer);
@@ -82,90 +163,23 @@ namespace PrivaLix.debug
                             scope.SetTag("Language_Device", CultureInfo.CurrentCulture.ToString());
                             scope.SetTag("Language_App", CoreRun.Get<string>("Language_Selected"));
 
-                            // Step log with the newest entries first, as CoreLog writes it.
                             scope.SetExtra("Error_Step_Log", CoreLog.Error_Step_Log);
-                            
+                        
                             if (errorReportString != "") {
                                 scope.SetExtra("Device", errorReportString);
                             }
 
-                            scope.User = new SentryUser { Id = CoreRun.Get<int>("Mobile_Device_ID").ToString() };
+                            // The project prefix keeps devices of different apps apart in the shared
+                            // project. Example: project "App1" and device ID 42 give "App1-42".
+                            scope.User = new SentryUser { Id = CoreConfig.Project+"-"+ CoreRun.Get<int>("Mobile_Device_ID").ToString()};
                         });
                     }
                 });
             }
-        }
-        
-        /// <summary>
-        /// Reports errors of the shared core. The release is the PrivaLix assembly version, so
-        /// GetB7Assembly must contain a "PrivaLix" entry, or the lookup throws inside the task and
-        /// nothing is sent.
-        /// </summary>
-        public static async void SentryCoreB7Exception(Exception exception)
-        {
-            
-            // Collected on the caller's thread, before the background task starts.
-            System.Collections.Generic.Dictionary<string, string> Assembly_List = CoreMaster.GetB7Assembly();
-
-            CoreLog.error(exception.Message);
-
-            var CoreDsn = "https://00000000000000000000000000000000@sentry.example/1";
-            await Task.Run(async () =>
+            catch (Exception)
             {
-                String Environment = "production";
-                if (CoreRun.Debug_Device)
-                {
-                    Environment = "debug";
-                }
-                
-                using(SentrySdk.Init(o =>
-                {
-                    o.Dsn = CoreDsn;
-                    o.Debug = true;
-                    o.Release = Assembly_List["PrivaLix"];
-                    o.Environment = Environment;
-                })) {
-                    //Versions und Device Daten einholen
-                    String errorReportString = "";
-
-                    StringBuilder device = new StringBuilder();
-                    device.Append("Device: ");
-                    device.Append(DeviceInfo.Model);
-                    device.Append("\n************ FIRMWARE ************\n");
-                    device.Append("System: ");
-                    device.Append(DeviceInfo.Platform);
-                    device.Append(LINE_SEPARATOR);
-                    device.Append("Release: ");
-                    device.Append(DeviceInfo.VersionString);
-                    device.Append(LINE_SEPARATOR);
-
-                    device.Append("\n************ APP ************\n");
-                    device.Append("Version: ");
-                    device.Append(AppInfo.VersionString);
-
-                    errorReportString = device.ToString();
-
-
-                    SentrySdk.CaptureException(exception, scope =>
-                    {
-                        scope.SetTag("Brand", DeviceInfo.Manufacturer);
-                        scope.SetTag("Device", DeviceInfo.Model);
-                        scope.SetTag("Operation_System", CoreConfig.Operation_System_String);
-                        scope.SetTag("Language_Device", CultureInfo.CurrentCulture.ToString());
-                        scope.SetTag("Language_App", CoreRun.Get<string>("Language_Selected"));
-
-                        scope.SetExtra("Error_Step_Log", CoreLog.Error_Step_Log);
-                        
-                        if (errorReportString != "") {
-                            scope.SetExtra("Device", errorReportString);
-                        }
-
-                        // The project prefix keeps devices of different apps apart in the shared
-                        // project. Example: project "App1" and device ID 42 give "App1-42".
-                        scope.User = new SentryUser { Id = CoreConfig.Project+"-"+ CoreRun.Get<int>("Mobile_Device_ID").ToString()};
-                    });
-                }
-            });
+                // A report that fails is dropped; it must not fail the app.
+            }
         }
 
 

@@ -13,8 +13,8 @@ namespace PrivaLix.helper;
 /// </summary>
 public class Language_Picker : Frame
 {
-    private static Label _title_label;
-    private static Label _lang_label;
+    private Label _title_label;
+    private Label _lang_label;
     public Language_Picker()
     {
 
@@ -72,8 +72,16 @@ public class Language_Picker : Frame
 
         Content = Stack;
 
-        // Keeps both labels in step with later language changes.
-        CoreViewmodel.CoreRun_Instance.PropertyChanged += CoreRun_Instance_PropertyChanged;
+        // Keeps both labels in step with later language changes. The long-lived singleton holds
+        // this picker only weakly, so a closed page and its picker can still be freed.
+        var Picker_Reference = new WeakReference<Language_Picker>(this);
+        System.ComponentModel.PropertyChangedEventHandler Handler = null;
+        Handler = (sender, e) =>
+        {
+            if (Picker_Reference.TryGetTarget(out Language_Picker Picker)) { Picker.CoreRun_Instance_PropertyChanged(sender, e); }
+            else { CoreViewmodel.CoreRun_Instance.PropertyChanged -= Handler; }
+        };
+        CoreViewmodel.CoreRun_Instance.PropertyChanged += Handler;
     }
 
     /// <summary>

@@ -518,9 +518,8 @@ namespace PrivaLix.manager
                 return true;
             }
 
-            // Returns true even when neither target can be opened, so callers cannot tell that
-            // nothing opened.
-            return true;
+            // Returns false when neither target can be opened.
+            return false;
         }
 
         /// <summary>

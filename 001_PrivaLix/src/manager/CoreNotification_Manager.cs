@@ -34,8 +34,8 @@ namespace PrivaLix.manager
 
             try
             {
-                // If an exception is thrown after this point, the catch does not clear the flag,
-                // so every later Resync_All and Resync_Type call is skipped.
+                // If an exception is thrown after this point, the catch clears the flag again, so
+                // later Resync_All and Resync_Type calls still run.
                 if (!Notification_Sync_Is_Running)
                 {
                     Notification_Sync_Is_Running = true;
@@ -72,6 +72,7 @@ namespace PrivaLix.manager
             }
             catch (Exception ex)
             {
+                Notification_Sync_Is_Running = false;
                 CoreExceptionHandler.SentryCoreB7Exception(ex);
             }
         }
@@ -111,6 +112,7 @@ namespace PrivaLix.manager
             }
             catch (Exception ex)
             {
+                Notification_Sync_Is_Running = false;
                 CoreExceptionHandler.SentryCoreB7Exception(ex);
             }
         }

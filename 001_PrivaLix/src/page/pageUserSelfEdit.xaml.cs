@@ -140,28 +140,35 @@ namespace PrivaLix.page
         {
             CorePerformance.Track("UserB7 pageUserSelfEdit Image_Select_Clicked", true);
 
-            // Initialize must finish before the availability flags below are read.
-            await CrossMedia.Current.Initialize();
-
-            if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+            try
             {
-                _ = DisplayAlert("No Camera", ":( No camera available.", "OK");
-                return;
+                // Initialize must finish before the availability flags below are read.
+                await CrossMedia.Current.Initialize();
+
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                {
+                    _ = DisplayAlert("No Camera", ":( No camera available.", "OK");
+                    return;
+                }
+
+                MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                {
+                    Directory = "Sample",
+                    Name = "test.jpg"
+                });
+
+                // A null file means the capture was cancelled; the method returns early and the
+                // closing performance track is skipped.
+                if (file == null) return;
+                // The stream is opened lazily each time the image source is loaded, not once here.
+                User_Pic_Image.Source = ImageSource.FromStream(() => {
+                    return file.GetStream();
+                });
             }
-
-            MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            catch (Exception ex)
             {
-                Directory = "Sample",
-                Name = "test.jpg"
-            });
-
-            // A null file means the capture was cancelled; the method returns early and the
-            // closing performance track is skipped.
-            if (file == null) return;
-            // The stream is opened lazily each time the image source is loaded, not once here.
-            User_Pic_Image.Source = ImageSource.FromStream(() => {
-                return file.GetStream();
-            });
+                CoreExceptionHandler.SentryCoreB7Exception(ex);
+            }
 
             CorePerformance.Track("UserB7 pageUserSelfEdit Image_Select_Clicked", false);
         }

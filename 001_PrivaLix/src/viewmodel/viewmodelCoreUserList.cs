@@ -16,11 +16,11 @@ namespace PrivaLix.viewmodel
         {
             if (this.PropertyChanged != null)
             {
-                // Handlers are checked here but run later on the main thread. One removed in
-                // between is still called.
+                // Handlers are checked here and again when the post runs on the main thread, so
+                // one removed in between is not called.
                 Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
                 {
-                    this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                    this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
                 });
             }
         }
