@@ -132,9 +132,11 @@ namespace PrivaLix
 				req.ContentType = "application/x-www-form-urlencoded";
 				req.ContentLength = sentData.Length;
 
-				using (Stream sendStream = req.GetRequestStream ()) {
-					sendStream.Write (sentData, 0, sentData.Length);
-				}
+				Stream sendStream = req.GetRequestStream ();
+	
+				sendStream.Write (sentData, 0, sentData.Length);
+
+				sendStream.Close ();
 
 				using (var httpResponse = req.GetResponse () as HttpWebResponse) {
 
@@ -313,9 +315,10 @@ namespace PrivaLix
 				req.ContentType = "application/x-www-form-urlencoded";
 				req.ContentLength = sentData.Length;
 
-				using (Stream sendStream = req.GetRequestStream ()) {
-					sendStream.Write (sentData, 0, sentData.Length);
-				}
+				Stream sendStream = req.GetRequestStream ();
+				sendStream.Write (sentData, 0, sentData.Length);
+
+				sendStream.Close ();
 
 				using (var httpResponse = req.GetResponse () as HttpWebResponse) {
 

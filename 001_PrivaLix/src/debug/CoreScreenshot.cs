@@ -26,7 +26,6 @@ namespace PrivaLix.debug
             var screenshot = CrossScreenshot.Current;
             byte[] screenshotData = await screenshot.CaptureAsync();
 
-            // Disposed with the form content below.
             System.IO.MemoryStream screenshotStream = new MemoryStream(screenshotData);
 
             String url = Screenshot_URL;
@@ -36,11 +35,11 @@ namespace PrivaLix.debug
             try
             {
                 
-                using var httpClient = new HttpClient();
+                var httpClient = new HttpClient();
                 // url is absolute, so this base address does not take part in the request.
                 httpClient.BaseAddress = new Uri("https://screenshots.example/");
 
-                using var form = new MultipartFormDataContent();
+                var form = new MultipartFormDataContent();
 
                 HttpContent content = new StreamContent(screenshotStream);
 
