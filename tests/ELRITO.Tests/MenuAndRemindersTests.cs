@@ -21,14 +21,32 @@ namespace ELRITO.Tests
         readonly AppFixture app;
         public MenuPageTests(AppFixture app) { this.app = app; }
 
-        [Fact]
-        public void A_menu_page_chosen_again_shows_while_on_the_stack_and_after_a_new_root_page()
+        /// <summary>
+        /// Shows the main page with its side menu, as after the first setup, runs the steps, then
+        /// puts the first-start page back for the other tests.
+        /// </summary>
+        static void On_Main_Page(Action Steps)
         {
             Page first_start = Phone.MainPage;
             CoreRun.Save<bool>("First_Setup_Finish", true);
             try
             {
                 Phone.Run(() => DependencyService.Get<IPage_Manager>().Check_Flyout_Default_Page());
+                Steps();
+            }
+            finally
+            {
+                CoreRun.Save<bool>("First_Setup_Finish", false);
+                Phone.Run(() => Application.Current.MainPage = first_start);
+                Phone.Idle();
+            }
+        }
+
+        [Fact]
+        public void A_menu_page_chosen_again_shows_while_on_the_stack_and_after_a_new_root_page()
+        {
+            On_Main_Page(() =>
+            {
                 foreach (string line in new[] { "menu", "tap Settings", "tap About us", "menu", "tap Settings" }) { app.Screen.Do(line); }
                 Assert.IsType<pageSettings>(Phone.VisiblePage);
 
@@ -39,13 +57,7 @@ namespace ELRITO.Tests
                 app.Screen.Do("menu");
                 app.Screen.Do("tap Log in");
                 Assert.IsType<pageUser_Login>(Phone.VisiblePage);
-            }
-            finally
-            {
-                CoreRun.Save<bool>("First_Setup_Finish", false);
-                Phone.Run(() => Application.Current.MainPage = first_start);
-                Phone.Idle();
-            }
+            });
         }
 
         [Fact]
@@ -59,24 +71,15 @@ namespace ELRITO.Tests
         [Fact]
         public void A_menu_tap_on_an_area_without_a_menu_entry_does_not_block_later_taps()
         {
-            Page first_start = Phone.MainPage;
-            CoreRun.Save<bool>("First_Setup_Finish", true);
-            try
+            On_Main_Page(() =>
             {
-                Phone.Run(() => DependencyService.Get<IPage_Manager>().Check_Flyout_Default_Page());
                 var menu = Assert.IsType<menuSlideDefault>(Phone.MenuPage);
                 // A row being rebound has no menu entry as its binding context for a moment.
                 Phone.Run(() => typeof(menuSlideDefault).GetMethod("OnMenuSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { new StackLayout(), EventArgs.Empty }));
                 app.Screen.Do("menu");
                 app.Screen.Do("tap Settings");
                 Assert.IsType<pageSettings>(Phone.VisiblePage);
-            }
-            finally
-            {
-                CoreRun.Save<bool>("First_Setup_Finish", false);
-                Phone.Run(() => Application.Current.MainPage = first_start);
-                Phone.Idle();
-            }
+            });
         }
     }
 
