@@ -12,7 +12,7 @@ namespace PrivaLix
 	/// IMPORTANT! All Clock and Date uses for conversions, calculation the DateTime.Kind=DateTimeKind.Utc.
 	/// 
 	/// </summary>
-	public class classClockLocal2
+	public class classClockLocal
 	{
 		/// <summary>
 		/// Returns the current time as DateTime. The time is the local time. Using this function should only for sentence, but not for calculations.
