@@ -37,12 +37,12 @@ namespace PrivaLix
 		/// Gets the post data string from a postobjekt. fe: Property1=value1&Propterty2=value2
 		/// </summary>
 		/// <returns>The post data string from a postobjekt.</returns>
-		/// <param name="params2">postobjekt</param>
-		public static string GetPostDataString(Dictionary<string, string> params2) {
+		/// <param name="postObject">postobjekt</param>
+		public static string GetPostDataString(Dictionary<string, string> postObject) {
 		
 			var sb = new StringBuilder();
 			bool firstValue = true;
-			foreach (var kvp in params2)
+			foreach (var kvp in postObject)
 			{
 				if (firstValue) 
 				{
@@ -486,11 +486,11 @@ namespace PrivaLix
 		}
 
 		/// <summary>
-		/// Urlencodes the specified string22.
+		/// Urlencodes the specified String_To_Encode.
 		/// </summary>
-		/// <param name="string22">String22.</param>
-		public static string Urlencode(string string22) {
-			return WebUtility.UrlEncode (string22);
+		/// <param name="String_To_Encode">String_To_Encode.</param>
+		public static string Urlencode(string String_To_Encode) {
+			return WebUtility.UrlEncode (String_To_Encode);
 		}
 	}
 }
