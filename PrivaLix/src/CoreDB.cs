@@ -275,14 +275,14 @@ namespace PrivaLix
             if (CoreRun.Get<string>("Core_DB_Path") == "ApplicationData")
             {
                 Database_Path_Cache = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CoreDB.DB_Name);
-                wal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CoreDB.DB_Name + "-shm");
-                shm = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CoreDB.DB_Name + "-wal");
+                shm = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CoreDB.DB_Name + "-shm");
+                wal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CoreDB.DB_Name + "-wal");
             }
             else
             {
                 Database_Path_Cache = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), CoreDB.DB_Name);
-                wal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), CoreDB.DB_Name + "-shm");
-                shm = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), CoreDB.DB_Name + "-wal");
+                shm = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), CoreDB.DB_Name + "-shm");
+                wal = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), CoreDB.DB_Name + "-wal");
             }
 
             if (File.Exists(Database_Path_Cache))
@@ -294,16 +294,6 @@ namespace PrivaLix
                 CoreLog.debug("CoreDB Check_Path File missing " + Database_Path_Cache);
             };
 
-            if (File.Exists(wal))
-            {
-                CoreLog.debug("CoreDB Check_Path File exist " + wal);
-            }
-            else
-            {
-                CoreLog.debug("CoreDB Check_Path File missing " + wal);
-            }
-            ;
-
             if (File.Exists(shm))
             {
                 CoreLog.debug("CoreDB Check_Path File exist " + shm);
@@ -311,6 +301,16 @@ namespace PrivaLix
             else
             {
                 CoreLog.debug("CoreDB Check_Path File missing " + shm);
+            }
+            ;
+
+            if (File.Exists(wal))
+            {
+                CoreLog.debug("CoreDB Check_Path File exist " + wal);
+            }
+            else
+            {
+                CoreLog.debug("CoreDB Check_Path File missing " + wal);
             }
 
 
