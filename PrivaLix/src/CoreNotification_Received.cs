@@ -29,11 +29,11 @@ namespace PrivaLix
                     CoreLog.debugJSON("PushB7 CoreNotification_Received Data", p.Data);
                     // "data" must hold JSON with title, message and payload. Any missing key
                     // throws, which is logged, and the method returns false.
-                    Dictionary<string, object> Temper = JsonConvert.DeserializeObject<Dictionary<string, object>>(p.Data["data"].ToString()); 
-                    Dictionary<string, object> Payload = JsonConvert.DeserializeObject<Dictionary<string, object>>(Temper["payload"].ToString());
+                    Dictionary<string, object> Push_Data = JsonConvert.DeserializeObject<Dictionary<string, object>>(p.Data["data"].ToString()); 
+                    Dictionary<string, object> Payload = JsonConvert.DeserializeObject<Dictionary<string, object>>(Push_Data["payload"].ToString());
                     returner = CoreNotification_Received.Delegate(new Dictionary<string, object>{
-                        { "Notification_Title", Temper["title"].ToString()
-                    }, { "Notification_Content", Temper["message"].ToString()
+                        { "Notification_Title", Push_Data["title"].ToString()
+                    }, { "Notification_Content", Push_Data["message"].ToString()
                     }, { "Notification_Payload", Payload } });
                 }
                 catch (Exception exx)
