@@ -13,8 +13,7 @@ namespace PrivaLix
         {
             try
             {
-                string json = JsonConvert.SerializeObject(obj);
-                return json;
+                return JsonConvert.SerializeObject(obj);
             }
             catch (Exception)
             {
@@ -26,8 +25,7 @@ namespace PrivaLix
         {
             try
             {
-                T fromJson = JsonConvert.DeserializeObject<T>(jsonObj);
-                return fromJson;
+                return JsonConvert.DeserializeObject<T>(jsonObj);
             }
             catch (Exception)
             {
