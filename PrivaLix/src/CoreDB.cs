@@ -505,9 +505,9 @@ namespace PrivaLix
                             CoreLog.debug("CoreDB Renew_DB " + db_name + " not needed");
                             do_backup = false;
 
-                            var db_table2 = new TableMapping(db_typeof);
-                            string sql2 = "SELECT * FROM " + db_name + " where 1";
-                            var result = CoreDB.Query(db_table2, sql2);
+                            var db_table = new TableMapping(db_typeof);
+                            string sql = "SELECT * FROM " + db_name + " where 1";
+                            var result = CoreDB.Query(db_table, sql);
                             if (result.Count == 0)
                             {
                                 need_to_update = true;
@@ -527,9 +527,9 @@ namespace PrivaLix
 
                         CoreDB.InsertAll(list);
 
-                        var db_table2 = new TableMapping(db_typeof);
-                        string sql2 = "SELECT * FROM " + db_name + " where 1";
-                        var result = CoreDB.Query(db_table2, sql2);
+                        var db_table = new TableMapping(db_typeof);
+                        string sql = "SELECT * FROM " + db_name + " where 1";
+                        var result = CoreDB.Query(db_table, sql);
                         if (result.Count == list.Count)
                         {
                             CoreLog.debug("CoreDB Renew_DB " + db_name + " works perfect!");
