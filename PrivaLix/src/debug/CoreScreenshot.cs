@@ -57,9 +57,9 @@ namespace PrivaLix.debug
             
                 var response = await httpClient.PostAsync(url, form);
             
-                var Calendar_Entry_List_JSON = response.Content.ReadAsStringAsync().Result;
+                var Upload_Result_JSON = response.Content.ReadAsStringAsync().Result;
         
-                CoreLog.debugJSON("CoreScreenshot Screenshot_Send_Now result "+Calendar_Entry_List_JSON, response.Content);
+                CoreLog.debugJSON("CoreScreenshot Screenshot_Send_Now result "+Upload_Result_JSON, response.Content);
 
             }
             catch (Exception error)
