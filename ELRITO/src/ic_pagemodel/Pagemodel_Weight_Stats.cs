@@ -273,7 +273,7 @@ namespace ELRITO.ic_pagemodel
         /// first name built has no matching property. Reselecting the current value does nothing
         /// and skips the refresh.
         /// </summary>
-        private void Change_Stats_To_Button_Command2(string Value)
+        private void Change_Stats_Field_To_Button_Command(string Value)
         {
             string Previous_Value = CoreRun.Get<string>("WeightStatsSelectedField");
             if ( Previous_Value != Value )
@@ -309,7 +309,7 @@ namespace ELRITO.ic_pagemodel
             {
                 return new Command(() =>
                 {
-                    Change_Stats_To_Button_Command2("UserWeightInKG");
+                    Change_Stats_Field_To_Button_Command("UserWeightInKG");
                 }
                 );
             }
@@ -331,14 +331,14 @@ namespace ELRITO.ic_pagemodel
             {
                 return new Command(() =>
                 {
-                    Change_Stats_To_Button_Command2("UserBMI");
+                    Change_Stats_Field_To_Button_Command("UserBMI");
                 }
                 );
             }
         }
 
         /// <summary>
-        /// Handles the range switch, following the same pattern as Change_Stats_To_Button_Command2
+        /// Handles the range switch, following the same pattern as Change_Stats_Field_To_Button_Command
         /// but with "WeightStatsSelectedRange". The range values "2W", "4W", "3M", "12M" and "All"
         /// must match the names of the background properties below.
         /// </summary>
