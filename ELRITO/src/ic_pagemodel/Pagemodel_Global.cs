@@ -53,10 +53,10 @@ namespace ELRITO.ic_pagemodel
                     if (CoreRun.Get<int>("Person_ID_Selected") > 0)
                     {
                         CoreLog.debug("Pagemodel_Global Person_List_OC has Person_ID_Selected " + CoreRun.Get<int>("Person_ID_Selected").ToString());
-                        ELRITO.ic_viewmodel.viewmodelPerson_List_Row pltmp = value.FirstOrDefault(x => x.Person_ID == CoreRun.Get<int>("Person_ID_Selected"));
-                        if (pltmp != null)
+                        ELRITO.ic_viewmodel.viewmodelPerson_List_Row person_Selected = value.FirstOrDefault(x => x.Person_ID == CoreRun.Get<int>("Person_ID_Selected"));
+                        if (person_Selected != null)
                         {
-                            user_to_set = pltmp;
+                            user_to_set = person_Selected;
                         }
                     }
 
