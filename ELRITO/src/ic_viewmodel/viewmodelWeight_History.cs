@@ -79,18 +79,18 @@ namespace ELRITO.ic_viewmodel
         {
             get
             {
-                string p = "";
+                string diff_Text = "";
                 // Positive changes get an explicit plus sign, e.g. 0.4 shows as +0.4 kg; zero and
                 // negative values print as they are.
-                if (Weight_Before_Diff > 0) { p = "+" + Weight_Before_Diff; } else { p = Weight_Before_Diff.ToString(); }
+                if (Weight_Before_Diff > 0) { diff_Text = "+" + Weight_Before_Diff; } else { diff_Text = Weight_Before_Diff.ToString(); }
                 if (Person_List_Data.Person_Target_WeightPicker == "lb") {
-                    p = p + " lb";
+                    diff_Text = diff_Text + " lb";
                 }
                 else
                 {
-                    p = p + " kg";
+                    diff_Text = diff_Text + " kg";
                 }
-                return p;
+                return diff_Text;
             }
         }
         public Color Weight_Before_Diff_Color
