@@ -210,17 +210,7 @@ namespace ELRITO.ic_class
 
         public static viewmodelWeight_History Table_To_Viewmodel(table_weight_history Table_BMI_History_Data, viewmodelPerson_List_Row Person_List_Data_In, double Weight_Before_In)
         {
-            
-            viewmodelWeight_History return_viewmodel = new viewmodelWeight_History(Table_BMI_History_Data, Person_List_Data_In, Weight_Before_In);
-
-            
-
-
-
-            
-
-
-            return return_viewmodel;
+            return new viewmodelWeight_History(Table_BMI_History_Data, Person_List_Data_In, Weight_Before_In);
         }
     }
 }

@@ -330,8 +330,7 @@ namespace ELRITO.ic_pagemodel
             get
             {
                 // PrivaLix - v16.610
-                bool is_Target_Weight_Box_Visible = CoreRun.Get<bool>("Person_Show_Target_Weight");
-                return is_Target_Weight_Box_Visible;
+                return CoreRun.Get<bool>("Person_Show_Target_Weight");
             }
         }
 
@@ -750,9 +749,7 @@ namespace ELRITO.ic_pagemodel
                 // leaves the number out. If it has a higher index such as {1}, string.Format
                 // throws.
                 var days_String = Translator.Instance["Days_Till_Start"];
-                var days_Till = string.Format(days_String, days_Diffs.ToString());
-
-                return days_Till;
+                return string.Format(days_String, days_Diffs.ToString());
             }
 
         }
