@@ -79,7 +79,7 @@ namespace ELRITO.ic_class
                 // The target gap is written only when a target exists; otherwise it stays empty.
                 if (Person_List_Row.Person_Target_Weight_Exist == true)
                 {
-                    Person_List_Row.Table_Person_Data.Person_Target_Weight_Diff = lvmBMI_History[0].Person_Target_Weight_Diff_Text.ToString();
+                    Person_List_Row.Table_Person_Data.Person_Target_Weight_Diff = lvmBMI_History[0].Person_Target_Weight_Diff_Text;
                     Person_List_Row.Table_Person_Data.Person_Target_Weight_Diff_Color = lvmBMI_History[0].Person_Target_Weight_Diff_Color_Name;
                 }
             }
