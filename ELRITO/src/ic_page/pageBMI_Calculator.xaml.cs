@@ -454,14 +454,14 @@ namespace ELRITO.ic_page {
                     CorePerformance.Track("pageMain CoreAds_Check Admob Banner Background");
 
                     //---------------        
-                    AdBanner DF = new AdBanner();
-                    DF.VerticalOptions = LayoutOptions.StartAndExpand;
+                    AdBanner AdMob_Ads_Banner = new AdBanner();
+                    AdMob_Ads_Banner.VerticalOptions = LayoutOptions.StartAndExpand;
                     // The height is fixed at 75 so the layout keeps the same space for the banner.
-                    DF.HeightRequest = 75;
-                    DF.BackgroundColor = Color.Transparent;
-                    DF.Size = AdBanner.Sizes.Banner;
+                    AdMob_Ads_Banner.HeightRequest = 75;
+                    AdMob_Ads_Banner.BackgroundColor = Color.Transparent;
+                    AdMob_Ads_Banner.Size = AdBanner.Sizes.Banner;
 
-                    AdBannerLayout.Children.Add(DF);
+                    AdBannerLayout.Children.Add(AdMob_Ads_Banner);
 
                     //---------------
                     CorePerformance.Track("pageMain CoreAds_Check Admob Banner Background", false);
