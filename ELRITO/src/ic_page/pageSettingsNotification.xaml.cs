@@ -31,7 +31,7 @@ namespace ELRITO.ic_page
                 // matches while the language stays unchanged.
                 Notification_Interval_List.Add( Translator.Instance["Notification_Interval_"+line] );
             }
-            Notification_Interval_Weigh.Items = (System.Collections.IList)Notification_Interval_List;
+            Notification_Interval_Weigh.Items = Notification_Interval_List;
             // Items are set first, so the picker can match the bound SelectedItem against them.
             BindingContext = CoreViewmodel.CoreRun_Instance;
             }
