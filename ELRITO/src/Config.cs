@@ -13,7 +13,7 @@ namespace ELRITO {
 
 				// On a runtime platform other than Android or iOS, Operation_System keeps whatever
 				// value it already had.
-				if(Operation_System == 0){
+				if(Operation_System == PrivaLix.CoreDevice.Missing){
 					if(Xamarin.Forms.Device.RuntimePlatform == "Android"){
 						PrivaLix.config.CoreConfig.Operation_System = PrivaLix.CoreDevice.Android;
 					}
