@@ -48,7 +48,7 @@ namespace ELRITO.ic_page
             }
 
             // The picker receives the list itself rather than a copy.
-            Pic1.Items = LanguageItemsSource;
+            LanguagePicker.Items = LanguageItemsSource;
 
             // BindingContexte
             this.BindingContext = CoreViewmodel.CoreRun_Instance;
